@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class DisableInLowQuality : MonoBehaviour
+{
+  public GameObject gfx;
+  public QualityLevel disableInOrLowerThen = QualityLevel.Good;
+
+  private void Start()
+  {
+    // Applied once at start, then on each quality change.
+    OnQualityChanged();
+    QualityManager.onQualityChanged += new QualityManager.QualityChangedHandler(OnQualityChanged);
+  }
+
+  private void OnDestroy()
+  {
+    QualityManager.onQualityChanged -= new QualityManager.QualityChangedHandler(OnQualityChanged);
+  }
+
+  private void OnQualityChanged()
+  {
+    // Only ever deactivates: raising quality later does not bring gfx back.
+    if (!((Object) gfx != (Object) null) || (int) QualityManager.GetQuality() > (int) disableInOrLowerThen)
+      return;
+    gfx.SetActiveRecursively(false);
+  }
+}
