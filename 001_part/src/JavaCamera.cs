@@ -3,6 +3,8 @@ using UnityEngine;
 [System.Serializable]
 public partial class JavaCamera : MonoBehaviour
 {
+    public Vignetting vignetting;
+
     public virtual void Awake()
     {
         // Lookup by type name string; yields null if no component of that name is attached.

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Beltalix;
+using uFuga = Beltalix.uFuga;
 
 public class BoosterStoreManager 
 {

@@ -165,7 +165,7 @@ public class GameInternalState : InternalState {
 		// A stock of int.MaxValue skips the booster window. The countdown then starts after 0.2 s
 		// instead of 2.1 s, and the same delay is used by the speed tween, the vehicle setup and
 		// the start triangles.
-		if (BoosterManager.Instance.enabledBoosterID != VehicleBooster.BOOSTER.NONE && BoosterStoreManager.Instance.stock != int.MaxValue) {
+		if (BoosterManager.Instance.enabledBoosterID != BoosterManager.BoosterID.None && BoosterStoreManager.Instance.stock != int.MaxValue) {
 			boosterWindow.Startup();
 			_countDownStartDelay = 2.1f;
 		}

@@ -99,13 +99,13 @@ public class GameoverInternalState : InternalState
 		if (scoreVal > int.Parse(StatsManager.Instance.GetBest(currentShipID)))
 		{
 			//Record stats.
-			StatsManager.Instance.Set(currentShipID, scoreVal, StatsManager.TYPE.INT, StatsManager.SORT.HIGHER);
+			StatsManager.Instance.Set(currentShipID, scoreVal, StatsManager.TYPE.ABSOLUTE, StatsManager.SORT.HIGH);
 
 			scoreRecord.gameObject.SetActiveRecursively(true); //Tag..
 			_isScoreRecord = true;
 			AudioManager.Instance.Play("highscore", highscoreSounds);
 
-			Metrics.LogEvent(Metrics.CATEGORY.Misc, "gotHighscore");
+			Metrics.LogEvent(Metrics.CATEGORY.MISC, "gotHighscore");
 		}
 		else
 		{
@@ -266,7 +266,7 @@ public class GameoverInternalState : InternalState
 	{
 		// With no stock left and a booster still enabled, restart is held until the player buys or
 		// drops the booster; both paths call back into this method.
-		if (BoosterStoreManager.Instance.stock <= 0 && BoosterManager.Instance.enabledBoosterID != BoosterManager.BOOSTERID.NONE)
+		if (BoosterStoreManager.Instance.stock <= 0 && BoosterManager.Instance.enabledBoosterID != BoosterManager.BoosterID.None)
 		{
 			string _header = LanguageManager.Instance.GetText("outofboostersHeader");
 			string _text = LanguageManager.Instance.GetText("outofboostersText");
@@ -314,17 +314,17 @@ public class GameoverInternalState : InternalState
 
 	void OnShareDone(FacebookManager.ShareResponse pResponse)
 	{
-		uDebug.Log(uDebug.Level.Info, "OnShareDone: " + pResponse);
+		uDebug.Log(uDebug.Level.INFO, "OnShareDone: " + pResponse);
 		string _header = LanguageManager.Instance.GetText("fbShareHeader");
 		string _button = LanguageManager.Instance.GetText("fbShareButton");
 
-		if (pResponse == FacebookManager.ShareResponse.Success)
+		if (pResponse == FacebookManager.ShareResponse.SUCCESS)
 		{
 			string _text = LanguageManager.Instance.GetText("fbShareSuccess");
 			
 			PopupManager.Instance.ShowMessageWithButton(_header, _text, _button, OnSharePopup);
 		}
-		else if (pResponse == FacebookManager.ShareResponse.Error)
+		else if (pResponse == FacebookManager.ShareResponse.FAILED)
 		{
 			string _text = LanguageManager.Instance.GetText("fbShareFailed");
 

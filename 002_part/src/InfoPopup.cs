@@ -84,7 +84,7 @@ public class InfoPopup : Popup {
 		// background.
 		_itemImage.renderer.material.renderQueue = ChangeRenderQueue.baseQueue + 5;
 
-		if (item.booster == BoosterManager.BOOSTERS.NONE) {
+		if (item.booster == BoosterManager.BoosterID.None) {
 			nameText.Text = LanguageManager.Instance.GetText (item.id + "Name").ToUpper ();
 			descriptionText.Text = LanguageManager.Instance.GetText (item.id + "Description").ToUpper ();
 			meters.SetActiveRecursively (true);

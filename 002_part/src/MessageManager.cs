@@ -48,7 +48,7 @@ public class MessageManager {
 		ShowNext();
 	}
 	
-	public void AddMessage(string msg, float time, AudioClip audioClip, TextMessage.MODE mode, bool respectQueue) {
+	public void AddMessage(string msg, float time, AudioClip audioClip, TextMessage.MODE mode, bool respectQueue = true) {
 		if(container == null) {
 			// Created lazily and rebuilt if the object has been destroyed, for example by a scene
 			// change.

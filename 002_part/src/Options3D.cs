@@ -377,7 +377,7 @@ public class Options3D : Menu3DState {
 		{
 			popup.Show();
 			yield return new WaitForSeconds(0.5f);
-			QualityManager.SetQuality(_exitQuality);
+			QualityManager.Instance.SetQuality(_exitQuality);
 			yield return new WaitForSeconds(0.5f);
 			popup.Hide();
 			_manager.GotoExternalState("Menu3D");

@@ -131,7 +131,7 @@ public class PauseInternalState : InternalState
 		// retry after it.
 		Metrics.LogEvent(Metrics.CATEGORY.Pause, "restart");
 
-		if (BoosterStoreManager.Instance.stock <= 0 && BoosterManager.Instance.enabledBoosterID != BoosterManager.BOOSTERID.NONE)
+		if (BoosterStoreManager.Instance.stock <= 0 && BoosterManager.Instance.enabledBoosterID != BoosterManager.BoosterID.None)
 		{
 			string _header = LanguageManager.Instance.GetText("outofboostersHeader");
 			string _text = LanguageManager.Instance.GetText("outofboostersText");

@@ -69,7 +69,7 @@ public class Progress3D : Menu3DState
 
 		if(purchase)
 		{
-			if(item.booster == ProgressItem.ITEM_BOOSTER.NOT_BOOSTER)
+			if(item.booster == BoosterManager.BoosterID.None)
 			{
 				Beltalix.PurchaseManager.Instance.Purchase(item.id, 1, OnPurchaseFinished, OnPurchaseFailed);
 			}

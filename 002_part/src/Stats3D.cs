@@ -65,7 +65,7 @@ public class Stats3D : Menu3DState {
 				// Throws if a stored best value is not a whole number.
 				sum += int.Parse(Beltalix.StatsManager.Instance.GetBest(ship.id));
 			}
-			Beltalix.StatsManager.Instance.Set("allships", sum, Beltalix.StatsManager.TYPE.INTEGER, Beltalix.StatsManager.SORT.DESC);
+			Beltalix.StatsManager.Instance.Set("allships", sum, Beltalix.StatsManager.TYPE.ABSOLUTE, Beltalix.StatsManager.SORT.HIGH);
 			allStats.Add("allships");
 		}
 

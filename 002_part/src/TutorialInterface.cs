@@ -49,7 +49,7 @@ public class TutorialInterface : MonoBehaviour {
 		if(GlobalGameManager.Instance.statesAfterTutorial != null)
 			_manager.GotoExternalState(GlobalGameManager.Instance.statesAfterTutorial);
 		else
-			_manager.GotoExternalState("Menu");	
+			_manager.GotoExternalState("Menu3D");	
 	}
 	
 	public void ShowText (string txt) {

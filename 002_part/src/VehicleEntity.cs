@@ -614,6 +614,11 @@ public class VehicleEntity : ControllableEntity
         _afterburnerController.AddToQueue(AfterburnerController.TYPE.BOOST, 0.05f);
     }
 
+    public void SetBumpDir(float val)
+    {
+        _dashValue = val;
+    }
+
     public void SetShadowValue(float sv)
     {
         if ( _onGround )

@@ -79,6 +79,7 @@ public class QualityManager
 		// A manual choice switches automatic lowering off until EnableAutoChange is called.
 		DisableAutoChange ();
 		LocalSetQuality(pQuality);
+		Beltalix.uFuga.Storage.settings.Set("Quality", (int)pQuality);
 	}
 	
 	public void ResetQuality()
@@ -91,6 +92,7 @@ public class QualityManager
 		_quality = pQuality;
 		QualitySettings.currentLevel = _quality;
 		UpdateCameraScripts(pQuality);
+		if(onQualityChanged != null) onQualityChanged();
 	}
 	
 	public void DisableAutoChange()
@@ -253,5 +255,32 @@ public class QualityManager
 		}
 		
 		return 0;
+	}
+
+	public delegate void QualityChangedHandler();
+	public static event QualityChangedHandler onQualityChanged;
+	
+	/// <summary>
+	/// Applies the level last chosen through SetQuality, if any.
+	/// </summary>
+	public static void LoadQuality()
+	{
+		if(Beltalix.uFuga.Storage.settings.Has("Quality"))
+		{
+			Instance.SetQuality((UnityEngine.QualityLevel)Beltalix.uFuga.Storage.settings.GetInt("Quality"));
+		}
+	}
+	
+	public static UnityEngine.QualityLevel GetQuality()
+	{
+		return Instance._quality;
+	}
+	
+	/// <summary>
+	/// The level above, wrapping from Fantastic back to Fastest.
+	/// </summary>
+	public static UnityEngine.QualityLevel GetNextQuality(UnityEngine.QualityLevel pQuality)
+	{
+		return (UnityEngine.QualityLevel)((Instance.GetQualityNumber(pQuality) + 1) % 6);
 	}
 }

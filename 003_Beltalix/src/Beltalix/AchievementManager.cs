@@ -30,8 +30,8 @@ namespace Beltalix
 			// the dictionary at that point.
 			Load();
 
-			uFuga.Instance.onApplicationPause += OnApplicationPaused;
-			uFuga.Instance.onApplicationQuit += OnApplicationQuit;
+			Fuga.Instance.onApplicationPause += OnApplicationPaused;
+			Fuga.Instance.onApplicationQuit += OnApplicationQuit;
 
 			Init();
 		}

@@ -55,7 +55,7 @@ namespace Beltalix
 			if(pSuccess){
 				// After a successful login, the pending post runs a quarter second later rather
 				// than at once.
-				uFuga.Instance.Delay(0.25f, ExecutePendingAction);
+				Fuga.Instance.Delay(0.25f, ExecutePendingAction);
 			}
 			else{
 				uDebug.Log(uDebug.Level.ERROR, "Failed to log in to Facebook");

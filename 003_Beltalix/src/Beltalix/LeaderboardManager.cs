@@ -31,8 +31,8 @@ namespace Beltalix
 			// by then.
 			Load();
 
-			uFuga.Instance.onApplicationPause += OnApplicationPaused;
-			uFuga.Instance.onApplicationQuit += OnApplicationQuit;
+			Fuga.Instance.onApplicationPause += OnApplicationPaused;
+			Fuga.Instance.onApplicationQuit += OnApplicationQuit;
 
 			Init();
 		}

@@ -37,8 +37,8 @@ namespace Beltalix
             Load();
 
             // Subscribing here makes every instance save on pause and on quit.
-            uFuga.Instance.onApplicationPause += OnApplicationPause;
-            uFuga.Instance.onApplicationQuit += OnApplicationQuit;
+            Fuga.Instance.onApplicationPause += OnApplicationPause;
+            Fuga.Instance.onApplicationQuit += OnApplicationQuit;
         }
 
         public string StorageKey
