@@ -304,6 +304,7 @@ public class GameInternalState : InternalState {
 		}
 
 		ScreenDimController.Prevent();
+		CompleteTweenedIn();
 
 		yield return 0;
 

@@ -53,6 +53,8 @@ public class MessageManager {
 			// Created lazily and rebuilt if the object has been destroyed, for example by a scene
 			// change.
 			container = new GameObject("MessageManager").transform;
+			_queue.Clear();
+			_currentMessage = null;
 		}
 		
 		GameObject go = new GameObject("Message");

@@ -1,0 +1,296 @@
+using System;
+using System.Linq;
+using Beltalix;
+using UnityEngine;
+using Xunit;
+
+// The start's play scenes, driven by the player's commands from the hangar.
+public class StartGameTests
+{
+	public StartGameTests() => Fresh.Start();
+
+	// Runs the commands and returns what they print; no script may have thrown meanwhile.
+	static string Do(params string[] commands)
+	{
+		string output = string.Concat(commands.Select(Player.Do));
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error:"));
+		return output;
+	}
+
+	static void RunUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 600 && !done(); i++) Do("wait 0.03");
+		Assert.True(done(), Player.Screen());
+	}
+
+	static AndroidPopupManager.Dialog Dialog => ((AndroidPopupManager)PopupManager.Instance).Current;
+	static VehicleEntity Ship => Host.Live<VehicleEntity>().Single();
+	static ChunkWorldSpawner World => Host.Live<ChunkWorldSpawner>().Single();
+	static bool Counted => Host.Live<GameInternalState>().FirstOrDefault() is GameInternalState game && game.startTrianglesContainer == null;
+
+	// From the hangar into a game, run until the countdown has handed the ship over.
+	static VehicleEntity Play(params string[] menu)
+	{
+		Program.Start(null);
+		Do("wait 8");
+		Do(menu);
+		Do("tap PLAY");
+		RunUntil(() => Counted);
+		return Ship;
+	}
+
+	// Keeps the track ahead flat: the chunks with walls go and no new ones are laid.
+	static void ClearTrack()
+	{
+		World.enabled = false;
+		foreach (WorldChunk chunk in Host.Live<WorldChunk>().Where(c => c.id != 0).ToList()) chunk.Hide();
+	}
+
+	// One of the level's track assets laid on the ship's line, metres ahead of it.
+	static T Ahead<T>(Transform prefab, float metres) where T : Component
+	{
+		Transform t = (Transform)UnityEngine.Object.Instantiate(prefab);
+		t.parent = Host.Live<WorldChunk>().First().transform;
+		t.localScale = Vector3.one * World.buildInfo.tileSize;
+		t.position = Ship.transform.position + Vector3.forward * metres;
+		return t.GetComponent<T>();
+	}
+
+	static void Wall(float metres)
+	{
+		GameObject wall = new GameObject("Wall") { tag = "World" };
+		wall.AddComponent<BoxCollider>().size = new Vector3(20, 10, 1);
+		wall.transform.position = Ship.transform.position + new Vector3(0, 5, metres);
+	}
+
+	[Fact]
+	public void PlayCountsDownWithoutInputThenHandsOverSteeringAndTheGameMusic()
+	{
+		Program.Start(null);
+		Do("wait 8", "tap PLAY", "wait 1.5", "tilt -0.5", "wait 0.5");
+		string screen = Player.Screen();
+		Assert.Contains("scenes: Game, Level_eagle\nstate: Game\ntext: SCORE\ntext: 0\ntext: SPEED", screen);
+		Assert.Contains("music: menu\nship: x 0.0", screen);
+		Assert.False(Counted);
+		Assert.Null(GameObject.Find("Loader"));
+
+		RunUntil(() => Counted);
+		Do("wait 0.3");
+		Assert.Contains("music: game", Player.Screen());
+		Assert.True(Ship.transform.position.x < -1);
+	}
+
+	[Fact]
+	public void OrbsScoreFiftyTimesTheCountHeldAndAJumpDeliversThemWithMessagesAndMusic()
+	{
+		Play();
+		ClearTrack();
+		Ahead<OrbEntity>(World.orbPrefab, 5);
+		Ahead<OrbEntity>(World.orbPrefab, 10);
+		RunUntil(() => Player.Screen().Contains("text: + 50\ntext: 1\n"));
+		RunUntil(() => Player.Screen().Contains("text: + 100\ntext: 2\n"));
+
+		Ahead<JumpEntity>(World.jumpPrefab, 8);
+		RunUntil(() => Player.Screen().Contains("text: 2 TRIANGLES DELIVERED +1100 POINTS"));
+		string screen = Player.Screen();
+		Assert.Contains("text: + 1100\ntext: 0\n", screen);
+		Assert.Contains("music: jump", screen);
+		RunUntil(() => Player.Screen().Contains("text: NICE!"));
+		RunUntil(() => Ship.IsOnGround());
+		Do("wait 0.1");
+		Assert.Contains("music: power", Player.Screen());
+		Assert.Equal("2", StatsManager.Instance.GetLast("sessionTrianglesInJump"));
+	}
+
+	[Fact]
+	public void AChosenBoosterIsDeployedFromStockPickedUpAndRun()
+	{
+		Play("tap boosters", "wait 1", "swipe left", "wait 1", "tap select", "wait 1");
+		Assert.Equal(9, BoosterStoreManager.Instance.stock);
+		Booster radar = BoosterManager.Instance.firstActiveBooster;
+		Assert.IsType<RadarBooster>(radar);
+		Assert.False(radar.isActive);
+
+		ClearTrack();
+		Ahead<BoosterEntity>(World.boosterPrefab, 6).id = BoosterManager.BoosterID.Radar;
+		RunUntil(() => radar.isActive);
+		Do("wait 0.1");
+		Assert.Contains("text: + 100", Player.Screen());
+		Assert.True(GameObject.Find("Booster_Bar").GetComponent<BoosterBar>().bar.gameObject.active);
+		Do("wait 6.5");
+		Assert.False(radar.isActive);
+		Assert.Contains("Log: close finished", Host.Log);
+	}
+
+	[Fact]
+	public void PauseFreezesTheShipContinueResumesItRestartAndQuitLeave()
+	{
+		VehicleEntity ship = Play();
+		ClearTrack();
+		Do("tap Pause", "wait 0.3");
+		Assert.Contains("state: Pause\nbutton: [Continue]\nbutton: [Restart]\nbutton: [Quit]\nmusic: menu", Player.Screen());
+		float z = ship.transform.position.z;
+		Do("wait 1");
+		Assert.Equal(z, ship.transform.position.z);
+
+		Do("tap Continue", "wait 0.5");
+		Assert.Contains("state: Game", Player.Screen());
+		Assert.True(ship.transform.position.z > z + 5);
+		Do("pause", "resume", "wait 0.3");
+		Assert.Contains("state: Pause", Player.Screen());
+
+		Do("tap Restart", "wait 1");
+		Assert.Equal(new[] { "Game", "Level_eagle" }, Host.LoadedScenes);
+		Assert.NotSame(ship, Ship);
+		Do("tap Pause", "wait 0.3", "tap Quit", "wait 2");
+		Assert.Contains("menu: hangar", Player.Screen());
+	}
+
+	[Fact]
+	public void ACrashExplodesShowsTheProgressThenTheGameoverWithTheSessionAndSubmitsTheScore()
+	{
+		VehicleEntity ship = Play();
+		ClearTrack();
+		Ahead<OrbEntity>(World.orbPrefab, 5);
+		Ahead<JumpEntity>(World.jumpPrefab, 10);
+		RunUntil(() => !ship.IsOnGround());
+		RunUntil(() => ship.IsOnGround());
+		Wall(15);
+		RunUntil(() => !ship.gameObject.active);
+		Assert.Equal(4, Host.Live<ExplodeAndDestroy>().Count());
+
+		RunUntil(() => Player.Screen().Contains("state: Progress"));
+		Do("wait 0.1");
+		string screen = Player.Screen();
+		Assert.Contains("music: menu", screen);
+		Assert.Contains("text: +1 TRIANGLES\ntext: 49 MORE TRIANGLES TO THE NEXT UNLOCK\n", screen);
+		Assert.DoesNotContain("BOOSTERS", screen);
+		Assert.Equal(1, ProgressManager.Get());
+
+		Do("wait 3");
+		screen = Player.Screen();
+		int score = SettingsManager.Instance.GetInt("CurrentScore");
+		Assert.Contains("state: Gameover\ntext: GAME OVER\ntext: SCORE\ntext: " + score + "\ntext: BEST: " + score, screen);
+		Assert.Contains("text: TRIANGLES\ntext: 1\ntext: JUMPS\ntext: 1\ntext: BEST DELIVERY\ntext: 1\ntext: TRIANGLES LOST\ntext: 0\ntext: TOP SPEED", screen);
+		Assert.Contains("button: [RESTART]\nbutton: [QUIT]\nbutton: [SHARE]\nbutton: [LEADERBOARD]", screen);
+		Assert.Contains("Log: Play Games: score " + score + " to leaderboard eagle", Host.Log);
+		Assert.True(score > 600);
+
+		// A second destruction report changes nothing: the game ended once.
+		GameEventManager.VehicleDestroyed(ship, Vector3.zero, Vector3.up, Vector3.zero);
+		Do("wait 2");
+		Assert.Equal("1", StatsManager.Instance.GetBest("totalSessions"));
+		Assert.Equal(1, ProgressManager.Get());
+		Assert.Contains("state: Gameover", Player.Screen());
+	}
+
+	[Fact]
+	public void TheGameoverAsksBeforeARestartWithoutStockThenShareAndQuitWork()
+	{
+		VehicleEntity ship = Play("tap boosters", "wait 1", "swipe left", "wait 1", "tap select", "wait 1");
+		while (BoosterStoreManager.Instance.stock > 0) BoosterStoreManager.Instance.ExpendStock();
+		ClearTrack();
+		Wall(10);
+		RunUntil(() => Player.Screen().Contains("text: GAME OVER"));
+
+		Do("tap RESTART");
+		Assert.Equal("Out of boosters", Dialog.title);
+		Do("answer 0", "wait 0.5");
+		Assert.Contains("popup: BuyBoostersPopup", Player.Screen());
+		Do("tap Cancel", "wait 0.5");
+		Assert.Equal("Out of boosters", Dialog.title);
+		Do("answer 1", "wait 1");
+		Assert.Equal(BoosterManager.BoosterID.None, BoosterManager.Instance.enabledBoosterID);
+		Assert.Equal("", Beltalix.uFuga.Storage.persistent.GetString("CurrentBoosterID"));
+		Assert.NotSame(ship, Ship);
+
+		ClearTrack();
+		Wall(10);
+		RunUntil(() => Player.Screen().Contains("text: GAME OVER"));
+		Player.Do("tap SHARE");
+		Assert.Contains("popup: WaitPopup", Player.Screen());
+		Player.Do("answer 0");
+		Player.Do("wait 3");
+		Assert.DoesNotContain("popup: WaitPopup", Player.Screen());
+		Assert.Equal(new[] { "Error: Failed to log in to Facebook" }, Host.Log.Where(l => l.StartsWith("Error:")));
+		Player.Do("tap QUIT");
+		Player.Do("wait 2");
+		Assert.Contains("menu: hangar", Player.Screen());
+	}
+
+	[Fact]
+	public void TheRecordMessageShowsOnceAGameWhenTheBestIsPassed()
+	{
+		Program.Start(null);
+		Do("wait 8");
+		StatsManager.Instance.Set("eagle", 20, StatsManager.TYPE.ABSOLUTE, StatsManager.SORT.HIGH);
+		Do("tap PLAY");
+		RunUntil(() => Counted);
+		ClearTrack();
+		Ahead<OrbEntity>(World.orbPrefab, 5);
+		Ahead<OrbEntity>(World.orbPrefab, 10);
+		Ahead<OrbEntity>(World.orbPrefab, 15);
+		RunUntil(() => Player.Screen().Contains("text: NEW RECORD!"));
+		Do("wait 0.5");
+		Assert.Single(GameObject.Find("MessageManager").transform.Cast<Transform>());
+	}
+
+	[Fact]
+	public void TheProgressGivesBoostersForEveryTenTrianglesPassed()
+	{
+		Program.Start(null);
+		Do("wait 8");
+		ProgressManager.Add(9);
+		ProgressManager.GetLast();
+		Do("tap PLAY");
+		RunUntil(() => Counted);
+		ClearTrack();
+		Ahead<OrbEntity>(World.orbPrefab, 5);
+		Ahead<JumpEntity>(World.jumpPrefab, 10);
+		RunUntil(() => !Ship.IsOnGround());
+		RunUntil(() => Ship.IsOnGround());
+		Wall(10);
+		RunUntil(() => Player.Screen().Contains("state: Progress"));
+		Do("wait 0.1");
+		Assert.Contains("text: +1 TRIANGLES\ntext: 40 MORE TRIANGLES TO THE NEXT UNLOCK\ntext: +3 BOOSTERS\n", Player.Screen());
+		Assert.Equal(13, BoosterStoreManager.Instance.stock);
+	}
+
+	[Fact]
+	public void EveryShipPlaysWithItsPerk()
+	{
+		Program.Start(null);
+		Do("wait 8");
+		ProgressManager.Add(500);
+		ProgressManager.UpdateAllProgression();
+		foreach (string id in new[] { "vector", "gambit", "hammer" })
+		{
+			Do("swipe left", "wait 1", "tap PLAY");
+			RunUntil(() => Host.LoadedScenes.Contains("Level_" + id) && Counted);
+			ClearTrack();
+			Transform perk = (Transform)Ship.GetType().GetField("perkEffect").GetValue(Ship);
+			Assert.False(perk.gameObject.active);
+			if (id == "vector") Ahead<JumpEntity>(World.jumpPrefab, 6);
+			else Ahead<OrbEntity>(World.orbPrefab, 6);
+			RunUntil(() => perk.gameObject.active);
+			Do("tap Pause", "wait 0.3", "tap Quit", "wait 2");
+		}
+		Assert.Contains("menu: hangar", Player.Screen());
+	}
+
+	[Fact]
+	public void HowToPlayRunsTheTutorialStepsByTapAndByTimeAndReturnsToExtras()
+	{
+		Program.Start(null);
+		Do("wait 8", "tap extras", "wait 1", "tap how to play", "wait 2");
+		Assert.Contains("scenes: Tutorial\nstate: Steering\ntext: Tilt your phone left and right to steer.\nbutton: [Skip]", Player.Screen());
+		Do("tap Hint", "wait 2.5");
+		Assert.Contains("state: Triangle\ntext: Pick up triangles on the track.", Player.Screen());
+		RunUntil(() => Player.Screen().Contains("state: Jump"));
+		RunUntil(() => Player.Screen().Contains("state: Booster"));
+		RunUntil(() => Player.Screen().Contains("menu: extras"));
+
+		Do("wait 1", "tap how to play", "wait 2", "tap Skip", "wait 2");
+		Assert.Contains("scenes: Menu3D\nmenu: hangar", Player.Screen());
+	}
+}
