@@ -6,6 +6,13 @@ using static GameMenuStoreTests;
 // Screens one at a time: internal states, the 3D menu and its back key, the dragger, text messages.
 public class GameMenuStateTests
 {
+	// A state that is in at once and out a frame later (the manager picks the next state after starting the tween out).
+	public class QuickState : InternalState
+	{
+		public override System.Collections.IEnumerator TweenIn(float time) { CompleteTweenedIn(); yield break; }
+		public override System.Collections.IEnumerator TweenOut(float time) { yield return 0; CompleteTweenedOut(); }
+	}
+
 	public GameMenuStateTests() => Fresh.Start();
 
 	// A menu state whose return button is the back button.

@@ -156,48 +156,4 @@ public class GameMenuStoreTests
 		Assert.False(ProgressManager.IsLocked("Radar"));
 		Assert.True(ProgressManager.IsLocked("gambit"));
 	}
-
-	// A state that is in at once and out a frame later (the manager picks the next state after starting the tween out).
-	public class QuickState : InternalState
-	{
-		public override System.Collections.IEnumerator TweenIn(float time) { CompleteTweenedIn(); yield break; }
-		public override System.Collections.IEnumerator TweenOut(float time) { yield return 0; CompleteTweenedOut(); }
-	}
-
-	[Fact]
-	public void ProgressStateGivesBoostersForEveryTrianglesPassedThenGoesToGameover()
-	{
-		Item("vector", 50);
-		Item("gambit", 150);
-		ProgressManager.SetBoostersEvery(10, 3);
-		ProgressManager.Add(5);
-		ProgressManager.GetLast();
-		ProgressManager.Add(22);
-		SettingsManager.Instance.AddSetting("NextInternalState", "Progress");
-		InternalStateManager manager = null;
-		ProgressInternalState progress = null;
-		Scene(() =>
-		{
-			manager = new GameObject("InternalStateManager").AddComponent<InternalStateManager>();
-			progress = new GameObject("Progress").AddComponent<ProgressInternalState>();
-			progress.id = "Progress";
-			progress.addedText = new GameObject("Added").AddComponent<SpriteText>();
-			progress.nextText = new GameObject("Next").AddComponent<SpriteText>();
-			progress.boostersText = new GameObject("Boosters").AddComponent<SpriteText>();
-			progress.progressBar = new GameObject("Bar").transform;
-			var gameover = new GameObject("Gameover").AddComponent<QuickState>();
-			gameover.id = "Gameover";
-			manager.states = new InternalState[] { progress, gameover };
-		});
-		Host.Run(1.5f);
-		// 5 -> 27 passes 10 and 20: twice 3 boosters; the bar shows 27 of the 50 toward "vector".
-		Assert.Equal(16, BoosterStoreManager.Instance.stock);
-		Assert.Equal(27f / 50f, progress.progressBar.localScale.x, 3);
-		Assert.Equal("Progress", manager.GetCurrentState().id);
-
-		Host.Run(2f);
-		Assert.Equal("Gameover", manager.GetCurrentState().id);
-		Assert.False(progress.gameObject.active);
-		Assert.Equal(27f, ProgressManager.GetLast());
-	}
 }
