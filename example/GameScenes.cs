@@ -55,10 +55,7 @@ public static partial class Scenes
 		window.boosterNumber.gameObject.AddComponent<SpriteText>();
 
 		Popup wait = Popup<Popup>("WaitPopup");
-		BuyBoostersPopup buy = Popup<BuyBoostersPopup>("BuyBoostersPopup");
-		buy.btnPack = WB("Pack", buy.window, -1.5f);
-		buy.btnInfinite = WB("Infinite", buy.window, -2.3f);
-		buy.btnCancel = WB("Cancel", buy.window, -3.1f);
+		BuyBoostersPopup buy = BuyPopup();
 
 		InternalStateManager manager = Obj<InternalStateManager>("InternalStateManager");
 		Transform m = manager.transform;

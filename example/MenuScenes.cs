@@ -59,6 +59,16 @@ public static partial class Scenes
 		Obj<MetricsUtil>("MetricsUtil");
 	}
 
+	// The popup that buys boosters, as the menu and the game hold it.
+	static BuyBoostersPopup BuyPopup()
+	{
+		BuyBoostersPopup buy = Popup<BuyBoostersPopup>("BuyBoostersPopup");
+		buy.btnPack = WB("Pack", buy.window, -1.5f);
+		buy.btnInfinite = WB("Infinite", buy.window, -2.3f);
+		buy.btnCancel = WB("Cancel", buy.window, -3.1f);
+		return buy;
+	}
+
 	static SplashPlane SplashPlane(string name, Transform parent)
 	{
 		SplashPlane plane = Obj<SplashPlane>(name, parent);
@@ -86,10 +96,7 @@ public static partial class Scenes
 
 		// Popups first: a popup's buttons are found before those of the screen it covers.
 		Popup wait = Popup<Popup>("WaitPopup");
-		BuyBoostersPopup buy = Popup<BuyBoostersPopup>("BuyBoostersPopup");
-		buy.btnPack = WB("Pack", buy.window, -1.5f);
-		buy.btnInfinite = WB("Infinite", buy.window, -2.3f);
-		buy.btnCancel = WB("Cancel", buy.window, -3.1f);
+		BuyBoostersPopup buy = BuyPopup();
 		InfoPopup info = Popup<InfoPopup>("InfoPopup");
 		Transform w = info.window;
 		info.boosterPopup = buy;

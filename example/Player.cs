@@ -123,6 +123,7 @@ public static class Player
 			UILanravexButton lb = b as UILanravexButton;
 			s.Append("button: [").Append(b.Text.Length > 0 ? b.Text : b.name).Append(']').Append(lb != null && !lb.isEnabled ? " (disabled)" : string.Empty).Append('\n');
 		}
+		foreach (ProgressTableEntry e in Host.Live<ProgressTableEntry>().Where(Visible)) s.Append("item: ").Append(e.GetItem().id).Append(e.locked.active ? " (locked)" : string.Empty).Append('\n');
 		foreach (GUI.Item item in GUI.Items) s.Append(item.isButton ? "gui button: [" : "gui label: ").Append(item.text).Append(item.isButton ? "]" : string.Empty).Append('\n');
 		foreach (AudioObject a in Host.Live<AudioObject>())
 			if (a.type == AudioObject.TYPE.MUSIC && a.GetComponent<AudioSource>().isPlaying) s.Append("music: ").Append(a.GetComponent<AudioSource>().clip.name).Append('\n');

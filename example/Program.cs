@@ -20,8 +20,8 @@ public static class Program
 		Player.Do("quit");
 	}
 
-	// The app starts on the device: on a fresh engine (the tests' Fresh makes one, resetting the statics after the engine)
-	// with the saved PlayerPrefs, the scenes, and "Startup" first.
+	// The app starts on the device, on a fresh engine (the tests make one with Fresh): the saved PlayerPrefs, the
+	// scenes, and "Startup" first.
 	public static void Start(string prefsFile)
 	{
 		Host.PlayerPrefsFile = prefsFile;
