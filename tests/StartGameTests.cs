@@ -3,19 +3,12 @@ using System.Linq;
 using Beltalix;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // The start's play scenes, driven by the player's commands from the hangar.
 public class StartGameTests
 {
 	public StartGameTests() => Fresh.Start();
-
-	// Runs the commands and returns what they print; no script may have thrown meanwhile.
-	static string Do(params string[] commands)
-	{
-		string output = string.Concat(commands.Select(Player.Do));
-		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error:"));
-		return output;
-	}
 
 	static void RunUntil(Func<bool> done)
 	{
@@ -23,7 +16,6 @@ public class StartGameTests
 		Assert.True(done(), Player.Screen());
 	}
 
-	static AndroidPopupManager.Dialog Dialog => ((AndroidPopupManager)PopupManager.Instance).Current;
 	static VehicleEntity Ship => Host.Live<VehicleEntity>().Single();
 	static ChunkWorldSpawner World => Host.Live<ChunkWorldSpawner>().Single();
 	static bool Counted => Host.Live<GameInternalState>().FirstOrDefault() is GameInternalState game && game.startTrianglesContainer == null;

@@ -3,19 +3,12 @@ using Beltalix;
 using Beltalix.uFuga;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // The start's boot and menu scenes, driven by the player's commands.
 public class StartMenuTests
 {
 	public StartMenuTests() => Fresh.Start();
-
-	// Runs the commands and returns what they print; no script may have thrown meanwhile.
-	static string Do(params string[] commands)
-	{
-		string output = string.Concat(commands.Select(Player.Do));
-		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error:"));
-		return output;
-	}
 
 	static string Boot()
 	{
@@ -30,7 +23,6 @@ public class StartMenuTests
 		return Boot();
 	}
 
-	static AndroidPopupManager.Dialog Dialog => ((AndroidPopupManager)PopupManager.Instance).Current;
 
 	[Fact]
 	public void BootReachesTheHangarAfterSplashAndLoaderWithTheQualityTestOnlyOnTheFirstRun()

@@ -3,7 +3,9 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Reflection.Emit;
+using Beltalix;
 using UnityEngine;
+using Xunit;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -48,4 +50,18 @@ public static class Fresh
 			rerun.CreateDelegate<Action>()();
 		}
 	}
+}
+
+// The start's tests drive it as the player's commands do.
+public static class Commands
+{
+	// Runs the commands and returns what they print; no script may have thrown meanwhile.
+	public static string Do(params string[] commands)
+	{
+		string output = string.Concat(commands.Select(Player.Do));
+		Assert.DoesNotContain(Host.Log, line => line.StartsWith("Error:"));
+		return output;
+	}
+
+	public static AndroidPopupManager.Dialog Dialog => ((AndroidPopupManager)PopupManager.Instance).Current;
 }
