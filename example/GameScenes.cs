@@ -6,6 +6,7 @@ using UnityEngine;
 public static partial class Scenes
 {
 	public const string InterfaceLayer = "Interface";
+	public static readonly Shader LowQualityBackdropShader = new Shader("BackdropMobile");
 
 	// The assets are made once; each load of a scene places its objects.
 	static partial void RegisterGameScenes()
@@ -45,6 +46,10 @@ public static partial class Scenes
 		GameObject noise = Drawn("FullScreenNoise", null, new Vector3(0, 0, -9));
 		noise.transform.localScale = new Vector3(1, 10, 1);
 		noise.AddComponent<FullScreenNoise>();
+		// The noise is left out below quality Good.
+		DisableInLowQuality lowNoise = noise.AddComponent<DisableInLowQuality>();
+		lowNoise.gfx = noise;
+		lowNoise.disableInOrLowerThen = QualityLevel.Simple;
 		Drawn("Booster_Flash", null, new Vector3(0, 0, -8)).AddComponent<BoosterFlash>();
 		BoosterBar bar = Obj<BoosterBar>("Booster_Bar", null, new Vector3(-1, -4.7f, 0));
 		bar.bar = Drawn("Bar", bar.transform).transform;
@@ -145,7 +150,9 @@ public static partial class Scenes
 		Transform ship = (Transform)Object.Instantiate(shipPrefab);
 		BackgroundContainer background = Obj<BackgroundContainer>("Background");
 		background.followObject = ship;
-		Drawn("Backdrop", background.transform, new Vector3(0, -0.05f, 100)).transform.localScale = new Vector3(400, 1, 400);
+		GameObject backdrop = Drawn("Backdrop", background.transform, new Vector3(0, -0.05f, 100));
+		backdrop.transform.localScale = new Vector3(400, 1, 400);
+		backdrop.AddComponent<LowQualityRematerializer>().lowQualityMaterial = new Material(LowQualityBackdropShader);
 		BoxCollider ground = Obj<BoxCollider>("Ground", null, new Vector3(0, -0.5f, 499000));
 		ground.size = new Vector3(4000, 1, 1000000);
 		ground.gameObject.layer = LayerMask.NameToLayer(GroundLayer);

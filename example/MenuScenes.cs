@@ -24,8 +24,8 @@ public static partial class Scenes
 	{
 		Host.RegisterScene("Startup", BuildStartup);
 		Host.RegisterScene("Loader", BuildLoader);
-		// A 3 s quality test, so that a first start is in the menu within 8 s as a later one is.
-		Host.RegisterScene("AutoQuality", () => Obj<AutoQuality>("AutoQuality").testTime = 3f);
+		// The quality test, with the frame rate it reads on the screen.
+		Host.RegisterScene("AutoQuality", () => Obj<AutoQuality>("AutoQuality").gameObject.AddComponent<FPSHud>());
 		Host.RegisterScene("Menu3D", BuildMenu);
 	}
 

@@ -17,11 +17,11 @@ public static class Player
 		switch (parts[0].ToLowerInvariant())
 		{
 			case "": return string.Empty;
-			case "wait": Host.Run(Number(arg), Program.Step); return string.Empty;
+			case "wait": if (!Number(arg, out float seconds)) return NotANumber(arg); Host.Run(seconds, Program.Step); return string.Empty;
 			case "screen": return Screen();
 			case "tap": return Tap(arg);
 			case "swipe": return Swipe(arg);
-			case "tilt": Input.SetAcceleration(new Vector3(Number(arg), 0, 0)); return Frames(1);
+			case "tilt": if (!Number(arg, out float tilt)) return NotANumber(arg); Input.SetAcceleration(new Vector3(tilt, 0, 0)); return Frames(1);
 			case "back": Input.PressKey(KeyCode.Escape); return Frames(1);
 			case "answer": return Answer(arg);
 			case "pause": Host.Pause(true); return string.Empty;
@@ -31,7 +31,9 @@ public static class Player
 		}
 	}
 
-	static float Number(string s) => float.Parse(s, CultureInfo.InvariantCulture);
+	static bool Number(string s, out float n) => float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out n);
+
+	static string NotANumber(string s) => "not a number: " + s + "\n";
 
 	static string Frames(int n)
 	{
@@ -104,7 +106,9 @@ public static class Player
 	{
 		AndroidPopupManager dialogs = (AndroidPopupManager)PopupManager.Instance;
 		if (dialogs.Current == null) return "no dialog open\n";
-		dialogs.Answer(int.Parse(arg));
+		if (!int.TryParse(arg, NumberStyles.None, CultureInfo.InvariantCulture, out int n) || n >= dialogs.Current.buttons.Length)
+			return "no answer " + arg + ": the dialog's answers are 0 to " + (dialogs.Current.buttons.Length - 1) + "\n";
+		dialogs.Answer(n);
 		return Frames(1);
 	}
 

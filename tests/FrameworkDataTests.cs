@@ -123,10 +123,24 @@ public class FrameworkDataTests
 	[Fact]
 	public void LanguageFilesAreParsedWithPlatformKeysParametersAndFallback()
 	{
-		var dir = Path.Combine(AppContext.BaseDirectory, "Resources", "Languages");
-		Directory.CreateDirectory(dir);
-		File.WriteAllText(Path.Combine(dir, "tst.txt"), "# note\ntitle=Plain\n[android]title=Android\ngreet=Hi {0}, {1}!\nbraces={x}\nno pair\n");
-		File.WriteAllText(Path.Combine(dir, "tfb.txt"), "only=fallback\n");
+		string resources = Host.ResourcesFolder, dir = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+		Directory.CreateDirectory(Path.Combine(dir, "Languages"));
+		File.WriteAllText(Path.Combine(dir, "Languages", "tst.txt"), "# note\ntitle=Plain\n[android]title=Android\ngreet=Hi {0}, {1}!\nbraces={x}\nno pair\n");
+		File.WriteAllText(Path.Combine(dir, "Languages", "tfb.txt"), "only=fallback\n");
+		Host.ResourcesFolder = dir;
+		try
+		{
+			LanguageFiles();
+		}
+		finally
+		{
+			Host.ResourcesFolder = resources;
+			Directory.Delete(dir, true);
+		}
+	}
+
+	static void LanguageFiles()
+	{
 		var lm = LanguageManager.Instance;
 
 		Assert.True(lm.LoadLanguage("tst"));

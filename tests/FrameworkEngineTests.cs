@@ -72,17 +72,6 @@ public class FrameworkEngineTests
 	}
 
 	[Fact]
-	public void TheChosenQualityIsStoredAndRestored()
-	{
-		QualityManager.Instance.SetQuality(QualityLevel.Fast);
-		Fresh.Restart();
-		QualitySettings.currentLevel = QualityLevel.Good;
-		QualityManager.LoadQuality();
-		Assert.Equal(QualityLevel.Fast, QualityManager.GetQuality());
-		Assert.Equal(QualityLevel.Fast, QualitySettings.currentLevel);
-	}
-
-	[Fact]
 	public void FpsCounterAveragesEachHalfSecondAndKeepsMinimumAndMaximum()
 	{
 		var fps = FPSCounter.Instance;

@@ -24,7 +24,7 @@ public class StartGameTests
 	static VehicleEntity Play(params string[] menu)
 	{
 		Program.Start(null);
-		Do("wait 8");
+		Do("wait 11");
 		Do(menu);
 		Do("tap PLAY");
 		RunUntil(() => Counted);
@@ -48,18 +48,22 @@ public class StartGameTests
 		return t.GetComponent<T>();
 	}
 
+	// A wall face as a chunk's mesh holds it: two triangles, the line between them passing just above the ship's middle.
 	static void Wall(float metres)
 	{
+		Mesh face = new Mesh();
+		face.vertices = new[] { new Vector3(-1, 0, 0), new Vector3(-1, 2, 0), new Vector3(1, 2, 0), new Vector3(1, 0, 0) };
+		face.triangles = new[] { 0, 1, 2, 0, 2, 3 };
 		GameObject wall = new GameObject("Wall") { tag = "World" };
-		wall.AddComponent<BoxCollider>().size = new Vector3(20, 10, 1);
-		wall.transform.position = Ship.transform.position + new Vector3(0, 5, metres);
+		wall.AddComponent<MeshCollider>().sharedMesh = face;
+		wall.transform.position = Ship.transform.position + Vector3.forward * metres;
 	}
 
 	[Fact]
 	public void PlayCountsDownWithoutInputThenHandsOverSteeringAndTheGameMusic()
 	{
 		Program.Start(null);
-		Do("wait 8", "tap PLAY", "wait 1.5", "tilt -0.5", "wait 0.5");
+		Do("wait 11", "tap PLAY", "wait 1.5", "tilt -0.5", "wait 0.5");
 		string screen = Player.Screen();
 		Assert.Contains("scenes: Game, Level_eagle\nstate: Game\ntext: SCORE\ntext: 0\ntext: SPEED", screen);
 		Assert.Contains("music: menu\nship: x 0.0", screen);
@@ -91,6 +95,13 @@ public class StartGameTests
 		RunUntil(() => Ship.IsOnGround());
 		Do("wait 0.1");
 		Assert.Contains("music: power", Player.Screen());
+		Assert.Equal("2", StatsManager.Instance.GetLast("sessionTrianglesInJump"));
+
+		// A smaller delivery after it leaves the game's best delivery at 2.
+		Ahead<OrbEntity>(World.orbPrefab, 5);
+		RunUntil(() => Player.Screen().Contains("text: 1\n"));
+		Ahead<JumpEntity>(World.jumpPrefab, 5);
+		RunUntil(() => Player.Screen().Contains("text: 0\n"));
 		Assert.Equal("2", StatsManager.Instance.GetLast("sessionTrianglesInJump"));
 	}
 
@@ -139,30 +150,43 @@ public class StartGameTests
 	}
 
 	[Fact]
-	public void ACrashExplodesShowsTheProgressThenTheGameoverWithTheSessionAndSubmitsTheScore()
+	public void ACrashExplodesShowsTheProgressThenTheGameoverWithTheSessionAndItsRecord()
 	{
-		VehicleEntity ship = Play();
+		Program.Start(null);
+		Do("wait 11");
+		ProgressManager.Add(9);
+		ProgressManager.GetLast();
+		Do("tap PLAY");
+		RunUntil(() => Counted);
+		VehicleEntity ship = Ship;
 		ClearTrack();
 		Ahead<OrbEntity>(World.orbPrefab, 5);
 		Ahead<JumpEntity>(World.jumpPrefab, 10);
 		RunUntil(() => !ship.IsOnGround());
 		RunUntil(() => ship.IsOnGround());
+		int scrapes = 0;
+		GameEventManager.onHit += () => scrapes++;
 		Wall(15);
 		RunUntil(() => !ship.gameObject.active);
+		Assert.Equal(0, scrapes);
 		Assert.Equal(4, Host.Live<ExplodeAndDestroy>().Count());
 
+		// 9 + 1 triangles pass 10: 3 boosters.
 		RunUntil(() => Player.Screen().Contains("state: Progress"));
 		Do("wait 0.1");
 		string screen = Player.Screen();
 		Assert.Contains("music: menu", screen);
-		Assert.Contains("text: +1 TRIANGLES\ntext: 49 MORE TRIANGLES TO THE NEXT UNLOCK\n", screen);
-		Assert.DoesNotContain("BOOSTERS", screen);
-		Assert.Equal(1, ProgressManager.Get());
+		Assert.Contains("text: +1 TRIANGLES\ntext: 40 MORE TRIANGLES TO THE NEXT UNLOCK\ntext: +3 BOOSTERS\n", screen);
+		Assert.Equal(10, ProgressManager.Get());
+		Assert.Equal(13, BoosterStoreManager.Instance.stock);
 
 		Do("wait 3");
+		RunUntil(() => Player.Screen().Contains("text: NEW RECORD!"));
 		screen = Player.Screen();
 		int score = SettingsManager.Instance.GetInt("CurrentScore");
-		Assert.Contains("state: Gameover\ntext: GAME OVER\ntext: SCORE\ntext: " + score + "\ntext: BEST: " + score, screen);
+		Assert.Contains("state: Gameover\ntext: GAME OVER\n", screen);
+		Assert.Contains("text: SCORE\ntext: " + score + "\ntext: BEST: " + score, screen);
+		Assert.Contains("Log: Metrics MISC: gotHighscore", Host.Log);
 		Assert.Contains("text: TRIANGLES\ntext: 1\ntext: JUMPS\ntext: 1\ntext: BEST DELIVERY\ntext: 1\ntext: TRIANGLES LOST\ntext: 0\ntext: TOP SPEED", screen);
 		Assert.Contains("button: [RESTART]\nbutton: [QUIT]\nbutton: [SHARE]\nbutton: [LEADERBOARD]", screen);
 		Assert.Contains("Log: Play Games: score " + score + " to leaderboard eagle", Host.Log);
@@ -172,8 +196,17 @@ public class StartGameTests
 		GameEventManager.VehicleDestroyed(ship, Vector3.zero, Vector3.up, Vector3.zero);
 		Do("wait 2");
 		Assert.Equal("1", StatsManager.Instance.GetBest("totalSessions"));
-		Assert.Equal(1, ProgressManager.Get());
+		Assert.Equal(10, ProgressManager.Get());
 		Assert.Contains("state: Gameover", Player.Screen());
+
+		// A lower score in the next game is no record.
+		Do("tap RESTART");
+		RunUntil(() => Counted);
+		ClearTrack();
+		Wall(10);
+		RunUntil(() => Player.Screen().Contains("text: GAME OVER"));
+		for (int i = 0; i < 4; i++) Assert.DoesNotContain("NEW RECORD", Do("wait 0.3") + Player.Screen());
+		Assert.Single(Host.Log, line => line.EndsWith("gotHighscore"));
 	}
 
 	[Fact]
@@ -214,7 +247,7 @@ public class StartGameTests
 	public void TheRecordMessageShowsOnceAGameWhenTheBestIsPassed()
 	{
 		Program.Start(null);
-		Do("wait 8");
+		Do("wait 11");
 		StatsManager.Instance.Set("eagle", 20, StatsManager.TYPE.ABSOLUTE, StatsManager.SORT.HIGH);
 		Do("tap PLAY");
 		RunUntil(() => Counted);
@@ -228,31 +261,10 @@ public class StartGameTests
 	}
 
 	[Fact]
-	public void TheProgressGivesBoostersForEveryTenTrianglesPassed()
-	{
-		Program.Start(null);
-		Do("wait 8");
-		ProgressManager.Add(9);
-		ProgressManager.GetLast();
-		Do("tap PLAY");
-		RunUntil(() => Counted);
-		ClearTrack();
-		Ahead<OrbEntity>(World.orbPrefab, 5);
-		Ahead<JumpEntity>(World.jumpPrefab, 10);
-		RunUntil(() => !Ship.IsOnGround());
-		RunUntil(() => Ship.IsOnGround());
-		Wall(10);
-		RunUntil(() => Player.Screen().Contains("state: Progress"));
-		Do("wait 0.1");
-		Assert.Contains("text: +1 TRIANGLES\ntext: 40 MORE TRIANGLES TO THE NEXT UNLOCK\ntext: +3 BOOSTERS\n", Player.Screen());
-		Assert.Equal(13, BoosterStoreManager.Instance.stock);
-	}
-
-	[Fact]
 	public void EveryShipPlaysWithItsPerk()
 	{
 		Program.Start(null);
-		Do("wait 8");
+		Do("wait 11");
 		ProgressManager.Add(500);
 		ProgressManager.UpdateAllProgression();
 		foreach (string id in new[] { "vector", "gambit", "hammer" })
@@ -264,6 +276,8 @@ public class StartGameTests
 			Assert.False(perk.gameObject.active);
 			if (id == "vector") Ahead<JumpEntity>(World.jumpPrefab, 6);
 			else Ahead<OrbEntity>(World.orbPrefab, 6);
+			// The Hammer reaches further for every pickup, those laid after its start too.
+			if (id == "hammer") Assert.All(Host.Live<OrbEntity>(), orb => Assert.Equal(0.5f * 1.45f, orb.GetComponent<SphereCollider>().radius, 3));
 			RunUntil(() => perk.gameObject.active);
 			Do("tap Pause", "wait 0.3", "tap Quit", "wait 2");
 		}
@@ -274,7 +288,7 @@ public class StartGameTests
 	public void HowToPlayRunsTheTutorialStepsByTapAndByTimeAndReturnsToExtras()
 	{
 		Program.Start(null);
-		Do("wait 8", "tap extras", "wait 1", "tap how to play", "wait 2");
+		Do("wait 11", "tap extras", "wait 1", "tap how to play", "wait 2");
 		Assert.Contains("scenes: Tutorial\nstate: Steering\ntext: Tilt your phone left and right to steer.\nbutton: [Skip]", Player.Screen());
 		Do("tap Hint", "wait 2.5");
 		Assert.Contains("state: Triangle\ntext: Pick up triangles on the track.", Player.Screen());

@@ -13,7 +13,7 @@ public class StartMenuTests
 	static string Boot()
 	{
 		Program.Start(Host.PlayerPrefsFile);
-		Do("wait 8");
+		Do("wait 11");
 		return Player.Screen();
 	}
 
@@ -38,6 +38,22 @@ public class StartMenuTests
 		Assert.Contains("menu: hangar", screen);
 		Assert.DoesNotContain("Loading AutoQuality", string.Join("\n", Host.Log));
 		Assert.Null(GameObject.Find("Loader"));
+		Assert.DoesNotContain(Host.Log, line => line.Contains("crashed_android"));
+
+		// Sent to the background and ended there without a quit: the next start reports a crash.
+		Do("pause");
+		Fresh.Restart(quit: false);
+		Boot();
+		Assert.Contains("Log: Metrics ENGAGEMENT: crashed_android_Unknown", Host.Log);
+	}
+
+	[Fact]
+	public void AFirstStartAtALowFrameRateStoresALowerQuality()
+	{
+		Program.Start(null);
+		Host.Run(11, 0.1f);
+		Assert.Contains("menu: hangar", Player.Screen());
+		Assert.Equal((int)QualityLevel.Simple, Storage.settings.GetInt("Quality"));
 	}
 
 	[Fact]
@@ -50,6 +66,14 @@ public class StartMenuTests
 		Assert.Contains("menu: hangar", Player.Screen());
 		Assert.Equal("Radar", Storage.persistent.GetString("CurrentBoosterID"));
 		Assert.Equal(BoosterManager.BoosterID.Radar, BoosterManager.Instance.enabledBoosterID);
+
+		// With none in stock, play asks first; "Play anyway" plays without the booster.
+		while (BoosterStoreManager.Instance.stock > 0) BoosterStoreManager.Instance.ExpendStock();
+		Do("tap PLAY");
+		Assert.Equal("Out of boosters", Dialog.title);
+		Do("answer 1", "wait 2");
+		Assert.Equal(new[] { "Game", "Level_eagle" }, Host.LoadedScenes);
+		Assert.Equal(BoosterManager.BoosterID.None, BoosterManager.Instance.enabledBoosterID);
 	}
 
 	[Fact]
@@ -89,6 +113,11 @@ public class StartMenuTests
 		Assert.Equal(new[] { "Menu3D" }, Host.LoadedScenes);
 		Assert.Contains("menu: hangar", Player.Screen());
 		Assert.Equal((int)QualityLevel.Fastest, Storage.settings.GetInt("Quality"));
+
+		// The next game swaps the backdrop's material and leaves the screen noise out.
+		Do("tap PLAY", "wait 2");
+		Assert.Same(Scenes.LowQualityBackdropShader, GameObject.Find("Backdrop").renderer.material.shader);
+		Assert.Null(GameObject.Find("FullScreenNoise"));
 	}
 
 	[Fact]

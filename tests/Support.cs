@@ -23,11 +23,11 @@ public static class Fresh
 		ResetStatics();
 	}
 
-	// The app quits and starts again on the same device: PlayerPrefs are kept through a file.
-	public static void Restart()
+	// The app quits (or just ends) and starts again on the same device: PlayerPrefs are kept through a file.
+	public static void Restart(bool quit = true)
 	{
 		Host.PlayerPrefsFile ??= Path.GetTempFileName();
-		Host.Quit();
+		if (quit) Host.Quit();
 		Host.Reset();
 		ResetStatics();
 	}

@@ -82,6 +82,13 @@ public class ChunkWorldSpawner : MonoBehaviour
 		_vehicle = _player.GetComponent<VehicleEntity>();
 		_startRow = Mathf.FloorToInt(_player.position.z / _chunkSize.y);
 
+		// Pickups are cloned from a copy of each kind that lies live under the world, so that what a ship
+		// changes on every pickup at its start (the Hammer's wider reach) holds for those laid later too.
+		orbPrefab = (Transform)Instantiate(orbPrefab);
+		orbPrefab.position = Vector3.up * -1000;
+		boosterPrefab = (Transform)Instantiate(boosterPrefab);
+		boosterPrefab.position = Vector3.up * -1000;
+
 		InternalStateManager manager = (InternalStateManager)GameObject.Find("InternalStateManager").GetComponent("InternalStateManager");
 		foreach(InternalState state in manager.states)
 		{

@@ -96,7 +96,7 @@ public class GameoverInternalState : InternalState
 		score.transform.localPosition = new Vector3(-scoreX, score.transform.localPosition.y, score.transform.localPosition.z);
 
 		//If this score is a record, then use a record..
-		if (scoreVal > int.Parse(StatsManager.Instance.GetBest(currentShipID)))
+		if (StatsManager.Instance.IsRecord(currentShipID))
 		{
 			//Record stats.
 			StatsManager.Instance.Set(currentShipID, scoreVal, StatsManager.TYPE.ABSOLUTE, StatsManager.SORT.HIGH);

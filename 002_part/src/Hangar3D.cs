@@ -5,8 +5,9 @@ using Beltalix.uFuga;
 
 /// <summary>
 /// The menu's root ("hangar"): the ships of ShipList on a wheel, a locked one opens its info,
-/// play stores the ship as "currentShipID" and starts its level; the other buttons lead to the
-/// other states.
+/// play stores the ship as "currentShipID" and starts its level (with a booster enabled and none
+/// in stock it asks first, as a restart in the game does); the other buttons lead to the other
+/// states.
 /// </summary>
 public class Hangar3D : Menu3DState {
 	
@@ -99,6 +100,12 @@ public class Hangar3D : Menu3DState {
 			infoPopup.ShowItem(ProgressManager.GetItemByID(id));
 			return;
 		}
+		if(BoosterStoreManager.Instance.stock <= 0 && BoosterManager.Instance.enabledBoosterID != BoosterManager.BoosterID.None) {
+			Disabled();
+			LanguageManager text = LanguageManager.Instance;
+			PopupManager.Instance.ShowMessageWithButtons(text.GetText("outofboostersHeader"), text.GetText("outofboostersText"), text.GetText("outofboostersButtonBuyMore"), text.GetText("outofboostersButtonPlayAnyway"), OnOutOfBoosters);
+			return;
+		}
 		
 		wheel.SaveEntry(id);
 		Storage.persistent.Set("currentShipID", id, true);
@@ -106,6 +113,33 @@ public class Hangar3D : Menu3DState {
 		path.Add("Game");
 		path.Add("Level_" + id);
 		_manager.GotoExternalState(path);
+	}
+	
+	/// <summary>
+	/// Button 0 buys more, and play asks again once the popup closes; the other drops the booster
+	/// and plays.
+	/// </summary>
+	private void OnOutOfBoosters(int pButton) {
+		if(pButton == 0) {
+			infoPopup.boosterPopup.onPurchaseFinished += OnBoostersBought;
+			infoPopup.boosterPopup.onPurchaseCancelled += OnBoostersClosed;
+			infoPopup.boosterPopup.Show();
+			return;
+		}
+		Storage.persistent.Set("CurrentBoosterID", string.Empty, true);
+		BoosterManager.Instance.Enable(BoosterManager.Instance.enabledBoosterID, false);
+		OnBoostersClosed();
+	}
+	
+	private void OnBoostersBought(string id) {
+		OnBoostersClosed();
+	}
+	
+	private void OnBoostersClosed() {
+		infoPopup.boosterPopup.onPurchaseFinished -= OnBoostersBought;
+		infoPopup.boosterPopup.onPurchaseCancelled -= OnBoostersClosed;
+		Enabled();
+		OnPlay();
 	}
 	
 	private void OnInfoPopupClosed() {

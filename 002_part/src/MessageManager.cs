@@ -33,8 +33,8 @@ public class MessageManager {
 	}
 	
 	private void ShowNext() {
-		// _currentMessage is cleared only by OnMessageComplete, so a message that never completes
-		// blocks the queue.
+		// _currentMessage is cleared by OnMessageComplete and when the container is rebuilt, so a
+		// message that never completes blocks the queue until then.
 		if(_queue.Count > 0 && _currentMessage == null) {
 			_currentMessage = (Message)_queue[0];
 			_currentMessage.gameObject.SetActiveRecursively(true);

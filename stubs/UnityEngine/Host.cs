@@ -27,6 +27,8 @@ namespace UnityEngine
 		public static event Action<string> LogWritten;
 		public static bool Quiet;
 		public static string PlayerPrefsFile;
+		// Where Resources finds the text assets no one registered: Resources/ beside the build.
+		public static string ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
 
 		// Implemented by the rest of the engine (HostHooks.cs).
 		static partial void OnFrameStart(float dt);
@@ -80,9 +82,11 @@ namespace UnityEngine
 			for (int i = (int)Math.Ceiling(seconds / dt - 0.001); i > 0; i--) Frame(dt);
 		}
 
+		// As on the device, PlayerPrefs are written when the app goes to the background, and at a quit.
 		public static void Pause(bool paused)
 		{
 			foreach (var mb in LiveBehaviours()) Call(mb, "OnApplicationPause", typeof(bool), paused);
+			if (paused) PlayerPrefs.Save();
 		}
 
 		public static void Quit()
@@ -447,7 +451,7 @@ namespace UnityEngine
 		internal static Object LoadResource(string path)
 		{
 			if (_resources.TryGetValue(path, out var asset)) return asset;
-			var file = Path.Combine(AppContext.BaseDirectory, "Resources", path + ".txt");
+			var file = Path.Combine(ResourcesFolder, path + ".txt");
 			if (!File.Exists(file)) return null;
 			return _resources[path] = new TextAsset { name = Path.GetFileName(path), text = File.ReadAllText(file) };
 		}

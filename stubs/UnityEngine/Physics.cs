@@ -172,7 +172,9 @@ namespace UnityEngine
 				for (int iter = 0; iter < 4; iter++)
 				{
 					bool pushed = false;
-					foreach (var s in solid)
+					// Deepest first: the contact that stops the move pushes first and is the one its collider reports.
+					Capsule(pos, out var ca, out var cb, out _);
+					foreach (var s in solid.OrderByDescending(t => Physics.Touch(t, ca, cb, r, from, 0, out _, out var d, out _) ? d : float.MinValue).ToList())
 					{
 						Capsule(pos, out var a, out var b, out _);
 						if (!Physics.Touch(s, a, b, r, from, 0, out var n, out var depth, out var q) || depth <= 1e-5f) continue;

@@ -4,8 +4,8 @@ namespace Beltalix
 {
 	/// <summary>
 	/// Keeps the best of each stat in its own storage: HIGH keeps the highest value set, NONE adds
-	/// every value to a total. The last values and records are for this session only. ABSOLUTE
-	/// stats read as whole numbers, TIME stats as "m:ss".
+	/// every value to a total. The last values (for HIGH the highest set) and records are for this
+	/// session only. ABSOLUTE stats read as whole numbers, TIME stats as "m:ss".
 	/// </summary>
 	public class StatsManager
 	{
@@ -43,7 +43,8 @@ namespace Beltalix
 		public void Set(string pId, float pValue, TYPE pType, SORT pSort)
 		{
 			float best = _best.GetFloat(pId);
-			_last[pId] = pValue;
+			float last;
+			_last[pId] = pSort == SORT.HIGH && _last.TryGetValue(pId, out last) ? System.Math.Max(last, pValue) : pValue;
 			_best.Set(pId + "_type", pType);
 
 			if(pSort == SORT.NONE){
