@@ -59,6 +59,18 @@ public class StartGameTests
 		wall.transform.position = Ship.transform.position + Vector3.forward * metres;
 	}
 
+	// A chunk's blocks as its mesh holds them: the top of a block under the ship, the face of a taller one metres ahead.
+	static void Blocks(float metres)
+	{
+		Mesh cubes = new Mesh();
+		cubes.vertices = new[] { new Vector3(-2, 1.5f, -5), new Vector3(-2, 1.5f, metres), new Vector3(2, 1.5f, metres), new Vector3(2, 1.5f, -5), new Vector3(-2, 4, metres), new Vector3(2, 4, metres) };
+		cubes.triangles = new[] { 0, 1, 2, 0, 2, 3, 1, 4, 5, 1, 5, 2 };
+		GameObject block = new GameObject("Cubes") { tag = "World", layer = LayerMask.NameToLayer("Obstacle") };
+		block.AddComponent<MeshCollider>().sharedMesh = cubes;
+		block.transform.position = Ship.transform.position;
+		Ship.transform.position += Vector3.up * 1.5f;
+	}
+
 	[Fact]
 	public void PlayCountsDownWithoutInputThenHandsOverSteeringAndTheGameMusic()
 	{
@@ -164,6 +176,9 @@ public class StartGameTests
 		Ahead<JumpEntity>(World.jumpPrefab, 10);
 		RunUntil(() => !ship.IsOnGround());
 		RunUntil(() => ship.IsOnGround());
+		// The landing schedules the game track in 13 s; the crash just before that asks for the menu track.
+		float landed = Time.time;
+		while (Time.time < landed + 12) Do("wait 0.5");
 		int scrapes = 0;
 		GameEventManager.onHit += () => scrapes++;
 		Wall(15);
@@ -199,11 +214,14 @@ public class StartGameTests
 		Assert.Equal(10, ProgressManager.Get());
 		Assert.Contains("state: Gameover", Player.Screen());
 
-		// A lower score in the next game is no record.
+		// A lower score in the next game, counted down to the menu track, is no record.
+		// Its ship, on a block and so airborne for the game, crashes into a taller one.
 		Do("tap RESTART");
-		RunUntil(() => Counted);
+		RunUntil(() => Player.Screen().Contains("music: menu") && Counted);
 		ClearTrack();
-		Wall(10);
+		Blocks(200);
+		Do("wait 1");
+		Assert.True(!Ship.IsOnGround() && Ship.transform.position.y > 1);
 		RunUntil(() => Player.Screen().Contains("text: GAME OVER"));
 		for (int i = 0; i < 4; i++) Assert.DoesNotContain("NEW RECORD", Do("wait 0.3") + Player.Screen());
 		Assert.Single(Host.Log, line => line.EndsWith("gotHighscore"));

@@ -45,6 +45,7 @@ public class GameInternalState : InternalState {
 	public ChunkWorldSpawner _worldSpawner;
 	private string _currentMusic = "none";
 	private string _oldMusic = string.Empty;
+	private int _musicRequest = 0;
 
 	public Transform startTrianglesContainer;
 	public Transform[] startTriangles;
@@ -717,8 +718,7 @@ public class GameInternalState : InternalState {
 			_isInJump = false;
 
 			// The power track plays at landing, and a regular track is scheduled 13 s later.
-			// Because PlayMusicIn restarts one named coroutine, a newer music request can replace
-			// the pending one.
+			// A newer music request replaces the pending one.
 			PlayMusicIn("power", 0.0f);
 			PlayMusicIn("game", 13.0f);
 
@@ -957,11 +957,16 @@ public class GameInternalState : InternalState {
 		}
 
 		StopCoroutine("InternalPlayMusicIn");
-		StartCoroutine(InternalPlayMusicIn(time, pID));
+		StartCoroutine(InternalPlayMusicIn(time, pID, ++_musicRequest));
 	}
 
-	public IEnumerator InternalPlayMusicIn(float time, string pID) {
+	public IEnumerator InternalPlayMusicIn(float time, string pID, int request) {
 		yield return new WaitForSeconds(time);
+
+		// A change that waited is dropped when a newer request came in meanwhile.
+		if (time > 0.0f && request != _musicRequest) {
+			yield break;
+		}
 
 		// The new track starts at the old track's play time, which keeps the beat phase continuous
 		// across switches.

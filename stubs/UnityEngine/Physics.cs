@@ -163,32 +163,36 @@ namespace UnityEngine
 
 			bool grounded = false;
 			var hits = new List<ControllerColliderHit>();
-			int steps = Mathf.Max(1, Mathf.CeilToInt(motion.magnitude / (r * 0.5f)));
-			for (int k = 0; k < steps; k++)
+			// As Unity's controller: the part along the ground first, then the vertical part, each reporting what it meets.
+			foreach (var part in new[] { new Vector3(motion.x, 0, motion.z), Vector3.up * motion.y })
 			{
-				Capsule(pos, out var pa, out var pb, out _);
-				var from = (pa + pb) * 0.5f;
-				pos += motion / steps;
-				for (int iter = 0; iter < 4; iter++)
+				int first = hits.Count, steps = Mathf.Max(1, Mathf.CeilToInt(part.magnitude / (r * 0.5f)));
+				for (int k = 0; k < steps; k++)
 				{
-					bool pushed = false;
-					// Deepest first: the contact that stops the move pushes first and is the one its collider reports.
-					Capsule(pos, out var ca, out var cb, out _);
-					foreach (var s in solid.OrderByDescending(t => Physics.Touch(t, ca, cb, r, from, 0, out _, out var d, out _) ? d : float.MinValue).ToList())
+					Capsule(pos, out var pa, out var pb, out _);
+					var from = (pa + pb) * 0.5f;
+					pos += part / steps;
+					for (int iter = 0; iter < 4; iter++)
 					{
-						Capsule(pos, out var a, out var b, out _);
-						if (!Physics.Touch(s, a, b, r, from, 0, out var n, out var depth, out var q) || depth <= 1e-5f) continue;
-						pos += n * depth;
-						pushed = true;
-						grounded |= q.y <= a.y;
-						if (!hits.Exists(h => h.collider == s.collider))
-							hits.Add(new ControllerColliderHit { collider = s.collider, point = q, normal = n });
+						bool pushed = false;
+						// Deepest first: the contact that stops the move pushes first and is the one its collider reports.
+						Capsule(pos, out var ca, out var cb, out _);
+						foreach (var s in solid.OrderByDescending(t => Physics.Touch(t, ca, cb, r, from, 0, out _, out var d, out _) ? d : float.MinValue).ToList())
+						{
+							Capsule(pos, out var a, out var b, out _);
+							if (!Physics.Touch(s, a, b, r, from, 0, out var n, out var depth, out var q) || depth <= 1e-5f) continue;
+							pos += n * depth;
+							pushed = true;
+							grounded |= q.y <= a.y;
+							if (hits.FindIndex(first, h => h.collider == s.collider) < 0)
+								hits.Add(new ControllerColliderHit { collider = s.collider, point = q, normal = n });
+						}
+						if (!pushed) break;
 					}
-					if (!pushed) break;
+					Capsule(pos, out var ta, out var tb, out _);
+					foreach (var s in triggers)
+						if (Physics.Touch(s, ta, tb, r, from, 0, out _, out var d, out _) && d > 0) Physics._swept.Add(Physics.Pair(this, s.collider));
 				}
-				Capsule(pos, out var ta, out var tb, out _);
-				foreach (var s in triggers)
-					if (Physics.Touch(s, ta, tb, r, from, 0, out _, out var d, out _) && d > 0) Physics._swept.Add(Physics.Pair(this, s.collider));
 			}
 			transform.position = pos;
 			velocity = Time.deltaTime > 0 ? (pos - start) / Time.deltaTime : Vector3.zero;
