@@ -158,6 +158,11 @@ public class GameMenuStateTests
 
 		dragger.JumpToPosition(new Vector2(-9, 5), false);
 		Assert.Equal(new Vector3(-4, 0, 0), dragger.dragContainer.localPosition);
+
+		// Idle, it sweeps on a page a second from the page it is on.
+		dragger.autoScroll = 1;
+		Host.Run(1f);
+		Assert.InRange(X(), -3.5f, -1.5f);
 	}
 
 	[Fact]

@@ -139,6 +139,14 @@ public class GamePlayTests
 		entity.Move(DynamicCubeEntity.DIRECTION.LEFT, 0);
 		Host.Run(2);
 		Near(new Vector3(0.5f, 0.5f, 1.5f), cube.localPosition);
+
+		// On a chunk the spawner lays, a reset puts the cube on one of its tiles, the last ones too.
+		var laid = NewChunk();
+		laid.Build(Info(4, 4), 1, null);
+		(entity, cube) = CubeOn(laid);
+		float[] xs = Enumerable.Range(0, 300).Select(_ => { entity.ResetMe(); return cube.localPosition.x; }).ToArray();
+		Assert.Contains(3.5f, xs);
+		Assert.All(xs, x => Assert.InRange(x, 0.5f, 3.5f));
 	}
 
 	[Fact]

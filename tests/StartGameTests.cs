@@ -86,6 +86,7 @@ public class StartGameTests
 		Do("wait 0.3");
 		Assert.Contains("music: game", Player.Screen());
 		Assert.True(Ship.transform.position.x < -1);
+		Assert.True(GameObject.Find("TurnSound").GetComponent<AudioSource>().isPlaying);
 	}
 
 	[Fact]
@@ -314,7 +315,10 @@ public class StartGameTests
 		RunUntil(() => Player.Screen().Contains("state: Booster"));
 		RunUntil(() => Player.Screen().Contains("menu: extras"));
 
-		Do("wait 1", "tap how to play", "wait 2", "tap Skip", "wait 2");
+		// A tap just before the step would move on by itself moves it on once.
+		Do("wait 1", "tap how to play", "wait 4.3", "tap Hint", "wait 2.5");
+		Assert.Contains("state: Triangle", Player.Screen());
+		Do("tap Skip", "wait 2");
 		Assert.Contains("scenes: Menu3D\nmenu: hangar", Player.Screen());
 	}
 }

@@ -29,7 +29,7 @@ public class Afterburner : MonoBehaviour
 		_orgStartSpeed = Mathf.Abs(startEmitter.localVelocity.z);
 		_orgEndSize = endEmitter.minSize;
 
-		_endSize = _orgStartSize;
+		_endSize = _orgEndSize;
 		// Speed 50 gives a fade of 50/60 - 0.25, about 0.58.
 		SetSpeedFadeValue(50f);
 	}

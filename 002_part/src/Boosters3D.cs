@@ -306,6 +306,8 @@ public class Boosters3D : Menu3DState {
 		Enabled();
 		infoPopup.onPopupClosed -= OnInfoPopupClosed;
 		infoPopup.onPurchaseFinished -= OnPurchaseFinished;
+		UpdateBoosterStock();
+		StartCoroutine(UpdateTexts(wheel.GetSelected()));
 		UnlockBoosters();
 	}
 	

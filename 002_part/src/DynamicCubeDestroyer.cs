@@ -23,8 +23,7 @@ public class DynamicCubeDestroyer : MonoBehaviour
 
     private void OnCollisionEnter( Collision collision )
     {
-        // Uses this object's own collider, not the colliding one, as the target.
-        OnCollision(collider.transform);
+        OnCollision(collision.transform);
     }
 
     private void OnCollision(Transform target)

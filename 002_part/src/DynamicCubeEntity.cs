@@ -219,10 +219,9 @@ public class DynamicCubeEntity : MonoBehaviour
 	{
 		_rotate = false;
 
-		// The float Random.Range is inclusive of its maximum, so after rounding x can equal the
-		// chunk size.
-		int x = Mathf.RoundToInt(Random.Range(0, _chunk.GetSize().x));
-		int z = Mathf.RoundToInt(Random.Range(0, _chunk.GetSize().y));
+		// The whole-number Random.Range leaves out its maximum, so x stays below the chunk size.
+		int x = Random.Range(0, (int)_chunk.GetSize().x);
+		int z = Random.Range(0, (int)_chunk.GetSize().y);
 
 		_currentHeight = (int)_chunk.GetHeight(x, z);
 

@@ -27,9 +27,8 @@ public class GameCamera : MonoBehaviour
 
 	public void HitIt(float val, float time)
 	{
-		// Stopping by name only affects coroutines started by name; this one is started from an
-		// IEnumerator, so an earlier hit may keep running alongside the new one.
-		StopCoroutine("InternalHitIt");
+		// An earlier hit still running is stopped, so its fade back does not cut into this one.
+		StopAllCoroutines();
 		StartCoroutine(InternalHitIt(val, time));
 	}
 

@@ -602,8 +602,13 @@ public class GameInternalState : InternalState {
 
 		Beltalix.AchievementManager.Instance.AddTo("wdbumper", 1);
 
+		// A bump more than a second after the last one starts a new chain.
+		if (Time.time > _bumpTimer) {
+			_bumpChain = 0;
+		}
+
 		_bumpChain++;
-		_bumpTimer = 1.0f;
+		_bumpTimer = Time.time + 1.0f;
 
 		if (_bumpChain >= 3) {
 			Beltalix.AchievementManager.Instance.AddTo("wdbumpchain", 1);
@@ -672,8 +677,7 @@ public class GameInternalState : InternalState {
 
 				var deliveryMessage2 = string.Empty;
 
-				// Larger deliveries get higher message tiers. Above 29 orbs no tier matches and
-				// the second message stays empty.
+				// Larger deliveries get higher message tiers; above 22 orbs the top one.
 				if (_orbs <= 2) {
 					deliveryMessage2 = Beltalix.LanguageManager.Instance.GetText("deliveryMessage1").ToUpper();
 				}
@@ -692,7 +696,7 @@ public class GameInternalState : InternalState {
 				else if (_orbs <= 22) {
 					deliveryMessage2 = Beltalix.LanguageManager.Instance.GetText("deliveryMessage6").ToUpper();
 				}
-				else if (_orbs <= 29) {
+				else {
 					deliveryMessage2 = Beltalix.LanguageManager.Instance.GetText("deliveryMessage7").ToUpper();
 				}
 

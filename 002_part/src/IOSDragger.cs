@@ -155,9 +155,8 @@ public class IOSDragger : MonoBehaviour
 		UpdateDragVector(_targetDragVector);
 		dragContainer.localPosition = Vector3.Lerp(dragContainer.localPosition, _targetDragVector, Time.deltaTime * _dragSpeed);
 		
-		// With a snapSpacing axis of 0 this divides by zero and that component is not a finite
-		// number.
-		snapPosition = new Vector2(Mathf.Round(dragContainer.localPosition.x / snapSpacing.x), Mathf.Round(dragContainer.localPosition.y / snapSpacing.y));
+		// An axis with a snapSpacing of 0 never snaps and stays at page 0.
+		snapPosition = new Vector2(snapSpacing.x == 0 ? 0 : Mathf.Round(dragContainer.localPosition.x / snapSpacing.x), snapSpacing.y == 0 ? 0 : Mathf.Round(dragContainer.localPosition.y / snapSpacing.y));
 		
 		// Plays a click for every 2 units the container travels, whether dragged, snapping or
 		// auto-scrolling.
@@ -309,13 +308,14 @@ public class IOSDragger : MonoBehaviour
 		
 		if(Time.time - _autoScrollTimer > autoScroll) {
 			if(_autoScrollSetup) {
-				// Starts the sweep from the current target the first time after each reset.
-				_autoScrollPos = new Vector2(_targetDragVector.x, _targetDragVector.y);
+				// Starts the sweep from the current target the first time after each reset, in
+				// JumpToPosition's units: pages on an axis with a snapSpacing.
+				_autoScrollPos = new Vector2(snapSpacing.x == 0 ? _targetDragVector.x : _targetDragVector.x / snapSpacing.x, snapSpacing.y == 0 ? _targetDragVector.y : _targetDragVector.y / snapSpacing.y);
 				_autoScrollSetup = false;
 			}
 			
 			if(lockX) {
-				// The bounds are compared as raw values even when snapSpacing makes them page
+				// The sweep and the bounds are both in pages when snapSpacing makes them page
 				// indices.
 				if(_autoScrollDir == -1 && _autoScrollPos.y < yBounds.x - 2) {
 					_autoScrollDir = 1;

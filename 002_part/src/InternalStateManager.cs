@@ -42,10 +42,10 @@ public class InternalStateManager : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// direct is accepted but not used. Requests made while _isTweening is set are dropped.
+	/// direct is accepted but not used. Requests made while a state tweens in or out are dropped.
 	/// </summary>
 	public void GotoInternalState(string stateID, bool direct) {
-		if(!_isTweening) {
+		if(!IsTweening()) {
 			if(_currentState == null) {
 				_currentState = GetStateByID(stateID);
 				TweenInState(_currentState);

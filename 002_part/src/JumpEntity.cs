@@ -27,7 +27,7 @@ public class JumpEntity : Entity
 	void OnCollisionEnter(Collision collision)
 	{
 		GameEventManager.EnterJump(this);
-		OnCollision(collider.transform);
+		OnCollision(collision.transform);
 	}
 
 	private void OnCollision(Transform target)

@@ -14,7 +14,6 @@ public class Message : MonoBehaviour {
 	public virtual void Show() {}
 	
 	public virtual void Hide() {
-		// Throws if no listener has subscribed; MessageComplete checks for that.
-		onMessageComplete(this);
+		MessageComplete(this);
 	}
 }

@@ -51,7 +51,7 @@ public class Message1 : MonoBehaviour {
 	private void Next() {
 		// A new item waits while one is showing; the running coroutine calls Next again when it
 		// ends.
-		if(_queue.Count > 0 && !_isShowing) {
+		while(_queue.Count > 0 && !_isShowing) {
 			QueueItem item = (QueueItem)_queue[0];
 			
 			if(item.isRecord) {
@@ -62,7 +62,7 @@ public class Message1 : MonoBehaviour {
 			}
 			
 			// An item with zero or fewer triangles is still removed but shows nothing, so the
-			// queue stalls until another call to Show or Message.
+			// next item is tried at once.
 			_queue.RemoveAt(0);
 		}
 	}
@@ -99,7 +99,7 @@ public class Message1 : MonoBehaviour {
 		else {
 			messageTop.Text = "" + numTriangles + " " + Beltalix.LanguageManager.Instance.GetText("deliveryMultipleTriangles").ToUpper();
 		}
-		// Picks a center text by count band; above 29 the previous text stays.
+		// Picks a center text by count band; above 22 the last band's text.
 		if(numTriangles <= 2) {
 			messageCenter.Text = Beltalix.LanguageManager.Instance.GetText("deliveryMessage1").ToUpper();
 		}
@@ -118,7 +118,7 @@ public class Message1 : MonoBehaviour {
 		else if(numTriangles <= 22) {
 			messageCenter.Text = Beltalix.LanguageManager.Instance.GetText("deliveryMessage6").ToUpper();
 		}
-		else if(numTriangles <= 29) {
+		else {
 			messageCenter.Text = Beltalix.LanguageManager.Instance.GetText("deliveryMessage7").ToUpper();
 		}
 		
@@ -141,19 +141,17 @@ public class Message1 : MonoBehaviour {
 		triangles.transform.localScale = Vector3.zero;
 		triangles.gameObject.SetActiveRecursively(true);
 		
-		// iTween reads "easetype"; the key "easytype" here has no effect, so the default easing is
-		// used.
-		iTween.ScaleTo(triangles.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easytype","easeOutBack"));
+		iTween.ScaleTo(triangles.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easetype","easeOutBack"));
 		
 		yield return new WaitForSeconds(0.7f);
-		iTween.ScaleTo(triangles.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easytype","easeInBack"));
+		iTween.ScaleTo(triangles.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easetype","easeInBack"));
 		
 		message.transform.localScale = Vector3.zero;
 		message.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easytype","easeOutBack"));
+		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easetype","easeOutBack"));
 		
 		yield return new WaitForSeconds(0.7f);
-		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easytype","easeInBack"));
+		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easetype","easeInBack"));
 		yield return new WaitForSeconds(2.0f);
 		
 		HideAll();
@@ -210,7 +208,7 @@ public class Message1 : MonoBehaviour {
 		
 		message.transform.localScale = Vector3.zero;
 		message.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easytype","easeOutBack"));
+		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easetype","easeOutBack"));
 		
 		// length under 0.5 yields a negative wait, which ends at the next frame.
 		yield return new WaitForSeconds(item.length - 0.5f);
@@ -218,7 +216,7 @@ public class Message1 : MonoBehaviour {
 		iTween.ValueTo(gameObject, iTween.Hash("from", 1, "to", 2,"time",1.0f,"easetype","linear","onupdate","SetLinePos"));
 		yield return new WaitForSeconds(0.5f);
 		
-		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easytype","easeInBack"));
+		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easetype","easeInBack"));
 		yield return new WaitForSeconds(2.0f);
 		
 		HideAll();
@@ -232,21 +230,20 @@ public class Message1 : MonoBehaviour {
 	}
 	
 	/// <summary>
-	/// Restarting here stops nothing, since string StopCoroutine does not reach an
-	/// IEnumerator-started coroutine.
+	/// Started by name, so a second change stops the first one still waiting.
 	/// </summary>
 	public void ChangeCurrentMessage(string msg) {
 		StopCoroutine("InternalChangeCurrentMessage");
-		StartCoroutine(InternalChangeCurrentMessage(msg));
+		StartCoroutine("InternalChangeCurrentMessage", msg);
 	}
 	
 	private IEnumerator InternalChangeCurrentMessage(string msg) {
-		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easytype","easeInBack"));
+		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easetype","easeInBack"));
 		yield return new WaitForSeconds(0.25f);
 		
 		messageCenter.Text = msg.ToUpper();
 		
-		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easytype","easeOutBack"));
+		iTween.ScaleTo(message.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easetype","easeOutBack"));
 	}
 	
 	/// <summary>

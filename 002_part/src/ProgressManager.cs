@@ -73,6 +73,7 @@ public static class ProgressManager
 	{
 		_progress = 0;
 		_lastViewedProgress = 0;
+		_hasLoaded = true;
 		Save();
 	}
 	

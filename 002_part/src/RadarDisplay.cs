@@ -127,6 +127,8 @@ public class RadarDisplay : MonoBehaviour
 				// range.
 				if(p.y < -1)
 				{
+					// The blip's mesh was made for it alone.
+					Destroy(blip.blip.GetComponent<MeshFilter>().sharedMesh);
 					Destroy(blip.blip);
 					blip.dead			= true;
 				}

@@ -144,7 +144,7 @@ public class Startup: MonoBehaviour
 		{
 			uDebug.Log(uDebug.Level.INFO, "First time!");
 			Metrics.LogEvent(Metrics.CATEGORY.MISC, "totalinstalled");
-			Metrics.LogEvent(Metrics.CATEGORY.MISC, "installed_android_device_" + iPhoneSettings.generation);
+			Metrics.LogEvent(Metrics.CATEGORY.MISC, "installed_android_device_" + SystemInfo.deviceModel);
 			
 			Storage.settings.Set("HasGameBeenStartedBefore", true);
 		}

@@ -74,10 +74,10 @@ public class TextMessage : Message {
 		
 		_text.transform.localScale = Vector3.zero;
 		_text.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(_text.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easytype","linear"));
+		iTween.ScaleTo(_text.gameObject, iTween.Hash("scale", Vector3.one,"delay",0.0f, "time",0.25f,"easetype","linear"));
 		yield return new WaitForSeconds(0.01f);
 		// After the 0.25 s pop-in, creeps to 1.3 scale over 20 s so the text keeps growing slowly.
-		iTween.ScaleTo(_text.gameObject, iTween.Hash("scale", Vector3.one*1.3f,"delay",0.24f, "time",20.0f,"easytype","linear"));
+		iTween.ScaleTo(_text.gameObject, iTween.Hash("scale", Vector3.one*1.3f,"delay",0.24f, "time",20.0f,"easetype","linear"));
 		// Total display about _time seconds with the 0.5 s spent in hide; NORMAL/START also wait
 		// 0.25 s first.
 		yield return new WaitForSeconds(_time-0.5f);
@@ -100,7 +100,7 @@ public class TextMessage : Message {
 		yield return new WaitForSeconds(0.5f);
 		
 		if(_text != null) {
-			iTween.ScaleTo(_text.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easytype","easeInBack"));
+			iTween.ScaleTo(_text.gameObject, iTween.Hash("scale", Vector3.zero,"delay",0.0f, "time",0.25f,"easetype","easeInBack"));
 		}
 		yield return new WaitForSeconds(0.2f);
 		

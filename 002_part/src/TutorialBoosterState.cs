@@ -47,14 +47,14 @@ public class TutorialBoosterState : InternalState {
         ship.gameObject.SetActiveRecursively(true);
         // Starting at 90 degrees on y and rotating back to 0 makes the ship swing into view
         // edge-on.
-        iTween.RotateTo(ship.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(ship.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
         yield return new WaitForSeconds(0.3f);
         
         // booster falls in
         booster.transform.localRotation = Quaternion.Euler(0, -90, 0);
         booster.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(booster.gameObject, iTween.Hash("y", 0, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(booster.gameObject, iTween.Hash("y", 0, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
 		yield return new WaitForSeconds(0.3f);
 		
@@ -65,7 +65,7 @@ public class TutorialBoosterState : InternalState {
 		GetOriginalPositionFor(arrow.transform);
 		// Dropping the arrow 1.5 units lets it slide up into its resting place.
 		arrow.transform.localPosition += Vector3.up*-1.5f;
-		iTween.MoveTo(arrow.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow.transform).position, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.MoveTo(arrow.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow.transform).position, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
 		
 		 yield return new WaitForSeconds(0.3f);
 		
@@ -73,25 +73,25 @@ public class TutorialBoosterState : InternalState {
 		arrow2.gameObject.SetActiveRecursively(true);
 		GetOriginalPositionFor(arrow2.transform);
 		arrow2.transform.localPosition += Vector3.up*-1.5f;
-		iTween.MoveTo(arrow2.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow2.transform).position, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.MoveTo(arrow2.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow2.transform).position, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
 		
 		 yield return new WaitForSeconds(0.3f);
 		
 		// ship falls in
         ship2.transform.localRotation = Quaternion.Euler(0, 90, 0);
         ship2.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(ship2.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(ship2.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
         yield return new WaitForSeconds(0.3f);
         
 		// boosters appear
-		iTween.ScaleTo(ship2.gameObject, iTween.Hash("scale", Vector3.one*0.5f, "time", 0.2f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.ScaleTo(ship2.gameObject, iTween.Hash("scale", Vector3.one*0.5f, "time", 0.2f, "easeType", "easeOutBack", "isLocal", true));
 		// The effect starts at zero scale so the scale-up to one is visible; the 0.1 second delay
 		// lets the ship start shrinking first.
 		boosterEffect.transform.localScale = Vector3.zero;
 		
 		boosterEffect.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(boosterEffect.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.2f, "delay", 0.1f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.ScaleTo(boosterEffect.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.2f, "delay", 0.1f, "easeType", "easeOutBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
@@ -105,19 +105,19 @@ public class TutorialBoosterState : InternalState {
 	/// </summary>
 	public override IEnumerator TweenOut(float time) {
 		// hide the rest
-		iTween.MoveTo(arrow.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow.transform).position + Vector3.up*1.5f, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.MoveTo(arrow.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow.transform).position + Vector3.up*1.5f, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
 		arrow.gameObject.SetActiveRecursively(false);
 		
-		iTween.RotateTo(booster.gameObject, iTween.Hash("y", -90, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(booster.gameObject, iTween.Hash("y", -90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
 		booster.gameObject.SetActiveRecursively(false);
 		
-		iTween.RotateTo(ship.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(ship.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
@@ -125,16 +125,16 @@ public class TutorialBoosterState : InternalState {
 		
 		
 		
-		iTween.MoveTo(arrow2.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow2.transform).position + Vector3.up*1.5f, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.MoveTo(arrow2.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow2.transform).position + Vector3.up*1.5f, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
 		arrow2.gameObject.SetActiveRecursively(false);
 		
-		iTween.RotateTo(ship2.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(ship2.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		// The effect turns with the second ship so both leave together before being hidden.
-		iTween.RotateTo(boosterEffect.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(boosterEffect.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		

@@ -41,28 +41,28 @@ public class TutorialJumpState : InternalState {
 		// jump falls in
         jump.transform.localRotation = Quaternion.Euler(0, -82, 0);
         jump.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(jump.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(jump.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
         yield return new WaitForSeconds(0.3f);
         
 		// triangle 1 falls in
         triangle1.transform.localRotation = Quaternion.Euler(0, 75, 0);
         triangle1.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(triangle1.gameObject, iTween.Hash("y", 0, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(triangle1.gameObject, iTween.Hash("y", 0, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
 		yield return new WaitForSeconds(0.3f);
 		
 		// triangle 2 appears
 		triangle2.localScale = Vector3.one*0.5f;
 		triangle2.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(triangle2.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.ScaleTo(triangle2.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
 		// triangle 3 appears
 		triangle3.localScale = Vector3.one*0.5f;
 		triangle3.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(triangle3.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.ScaleTo(triangle3.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
 		
 		// This wait is 0.4 seconds, slightly longer than the others, before the arrow appears.
 		yield return new WaitForSeconds(0.4f);
@@ -70,7 +70,7 @@ public class TutorialJumpState : InternalState {
 		// arrow appears
 		arrow.localScale = Vector3.zero;
 		arrow.gameObject.SetActiveRecursively(true);
-		iTween.ScaleTo(arrow.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+		iTween.ScaleTo(arrow.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
@@ -90,7 +90,7 @@ public class TutorialJumpState : InternalState {
 	public override IEnumerator TweenOut(float time) {
 		// hide the rest
 			
-		iTween.ScaleTo(arrow.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.ScaleTo(arrow.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
@@ -98,26 +98,26 @@ public class TutorialJumpState : InternalState {
 		
 		
 		
-		iTween.ScaleTo(triangle3.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easyType", "easeInBack", "isLocal", true));
+		iTween.ScaleTo(triangle3.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.2f);
 		
 		triangle3.gameObject.SetActiveRecursively(false);
 		
-		iTween.ScaleTo(triangle2.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easyType", "easeInBack", "isLocal", true));
+		iTween.ScaleTo(triangle2.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.2f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.2f);
 		
 		triangle2.gameObject.SetActiveRecursively(false);
 		
 		
-		iTween.RotateTo(triangle1.gameObject, iTween.Hash("y", 75, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(triangle1.gameObject, iTween.Hash("y", 75, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		
 		triangle1.gameObject.SetActiveRecursively(false);
 		
-		iTween.RotateTo(jump.gameObject, iTween.Hash("y", -82, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(jump.gameObject, iTween.Hash("y", -82, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		

@@ -54,26 +54,26 @@ public class TutorialSteeringComputerState : InternalState {
 		// iphone falls in
         iPhone.transform.localRotation = Quaternion.Euler(0, 90, 0);
         iPhone.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(iPhone.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(iPhone.gameObject, iTween.Hash("y", 0,  "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
         yield return new WaitForSeconds(0.5f);
         
         // left arrow falls in
         leftArrowContainer.transform.rotation = Quaternion.Euler(0, 0, 25);
         leftArrowContainer.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(leftArrowContainer.gameObject, iTween.Hash("z", 0, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(leftArrowContainer.gameObject, iTween.Hash("z", 0, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
         // left arrow scales up
         leftArrow.localScale = Vector3.zero;
-        iTween.ScaleTo(leftArrow.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easyType", "easeOutSine", "isLocal", true));
+        iTween.ScaleTo(leftArrow.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easeType", "easeOutSine", "isLocal", true));
         
         rightArrowContainer.transform.rotation = Quaternion.Euler(0, 0, -25);
         rightArrowContainer.gameObject.SetActiveRecursively(true);
-        iTween.RotateTo(rightArrowContainer.gameObject, iTween.Hash("z", 0, "time", 0.3f, "easyType", "easeOutBack", "isLocal", true));
+        iTween.RotateTo(rightArrowContainer.gameObject, iTween.Hash("z", 0, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
         
         // right arrow scales up
         rightArrow.localScale = Vector3.zero;
-        iTween.ScaleTo(rightArrow.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easyType", "easeOutSine", "isLocal", true));
+        iTween.ScaleTo(rightArrow.gameObject, iTween.Hash("scale", Vector3.one, "time", 0.3f, "easeType", "easeOutSine", "isLocal", true));
 		
         
         yield return new WaitForSeconds(0.5f);
@@ -91,11 +91,11 @@ public class TutorialSteeringComputerState : InternalState {
 			
 		iTween.ValueTo(this.gameObject, iTween.Hash("from", _multiplier, "to", 0f, "onupdate", "SetMultiplier", "time", 0.45f, "easeType", "easeInOutSine"));
 		
-		iTween.RotateTo(leftArrowContainer.gameObject, iTween.Hash("z", 25, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
-        iTween.ScaleTo(leftArrow.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f, "easyType", "easeInSine", "isLocal", true));
+		iTween.RotateTo(leftArrowContainer.gameObject, iTween.Hash("z", 25, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
+        iTween.ScaleTo(leftArrow.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f, "easeType", "easeInSine", "isLocal", true));
         
-        iTween.RotateTo(rightArrowContainer.gameObject, iTween.Hash("z", -25, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
-        iTween.ScaleTo(rightArrow.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f, "easyType", "easeInSine", "isLocal", true));
+        iTween.RotateTo(rightArrowContainer.gameObject, iTween.Hash("z", -25, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
+        iTween.ScaleTo(rightArrow.gameObject, iTween.Hash("scale", Vector3.zero, "time", 0.3f, "easeType", "easeInSine", "isLocal", true));
 		
 		// The wait matches the 0.3-second arrow tweens, so the containers are hidden only after
 		// they finish shrinking.
@@ -109,7 +109,7 @@ public class TutorialSteeringComputerState : InternalState {
 		
 		
 		// The phone leaves by turning back to the 90 degrees it entered from.
-		iTween.RotateTo(iPhone.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easyType", "easeInBack", "isLocal", true));
+		iTween.RotateTo(iPhone.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
 		
 		yield return new WaitForSeconds(0.3f);
 		

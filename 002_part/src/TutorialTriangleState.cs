@@ -36,18 +36,18 @@ public class TutorialTriangleState : InternalState
     // to their local rest angle of 0.
     ship.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
     ship.gameObject.SetActiveRecursively(true);
-    iTween.RotateTo(ship.gameObject, iTween.Hash((object) "y", (object) 0, (object) "time", (object) 0.3f, (object) "easyType", (object) "easeOutBack", (object) "isLocal", (object) true));
+    iTween.RotateTo(ship.gameObject, iTween.Hash((object) "y", (object) 0, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeOutBack", (object) "isLocal", (object) true));
     yield return (object) new WaitForSeconds(0.3f);
     triangle.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
     triangle.gameObject.SetActiveRecursively(true);
-    iTween.RotateTo(triangle.gameObject, iTween.Hash((object) "y", (object) 0, (object) "time", (object) 0.3f, (object) "easyType", (object) "easeOutBack", (object) "isLocal", (object) true));
+    iTween.RotateTo(triangle.gameObject, iTween.Hash((object) "y", (object) 0, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeOutBack", (object) "isLocal", (object) true));
     yield return (object) new WaitForSeconds(0.3f);
     arrow.gameObject.SetActiveRecursively(true);
     GetOriginalPositionFor(arrow.transform);
     // Starts 1.5 units below its position and rises into place; TweenOut carries it on 1.5 units
     // above.
     arrow.transform.localPosition = arrow.transform.localPosition + (Vector3.up * -1.5f);
-    iTween.MoveTo(arrow.gameObject, iTween.Hash((object) "position", (object) GetOriginalPositionFor(arrow.transform).position, (object) "time", (object) 0.3f, (object) "easyType", (object) "easeOutBack", (object) "isLocal", (object) true));
+    iTween.MoveTo(arrow.gameObject, iTween.Hash((object) "position", (object) GetOriginalPositionFor(arrow.transform).position, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeOutBack", (object) "isLocal", (object) true));
     yield return (object) new WaitForSeconds(0.3f);
     tutorialInterface.ShowText(LanguageManager.Instance.GetText("tutorialTriangle", new object[0]));
     CompleteTweenedIn();
@@ -59,13 +59,13 @@ public class TutorialTriangleState : InternalState
   /// </summary>
   public override IEnumerator TweenOut(float time)
   {
-    iTween.MoveTo(arrow.gameObject, iTween.Hash((object) "position", (object) (GetOriginalPositionFor(arrow.transform).position + (Vector3.up * 1.5f)), (object) "time", (object) 0.3f, (object) "easyType", (object) "easeInBack", (object) "isLocal", (object) true));
+    iTween.MoveTo(arrow.gameObject, iTween.Hash((object) "position", (object) (GetOriginalPositionFor(arrow.transform).position + (Vector3.up * 1.5f)), (object) "time", (object) 0.3f, (object) "easeType", (object) "easeInBack", (object) "isLocal", (object) true));
     yield return (object) new WaitForSeconds(0.3f);
     arrow.gameObject.SetActiveRecursively(false);
-    iTween.RotateTo(triangle.gameObject, iTween.Hash((object) "y", (object) -90, (object) "time", (object) 0.3f, (object) "easyType", (object) "easeInBack", (object) "isLocal", (object) true));
+    iTween.RotateTo(triangle.gameObject, iTween.Hash((object) "y", (object) -90, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeInBack", (object) "isLocal", (object) true));
     yield return (object) new WaitForSeconds(0.3f);
     triangle.gameObject.SetActiveRecursively(false);
-    iTween.RotateTo(ship.gameObject, iTween.Hash((object) "y", (object) 90, (object) "time", (object) 0.3f, (object) "easyType", (object) "easeInBack", (object) "isLocal", (object) true));
+    iTween.RotateTo(ship.gameObject, iTween.Hash((object) "y", (object) 90, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeInBack", (object) "isLocal", (object) true));
     yield return (object) new WaitForSeconds(0.3f);
     ship.gameObject.SetActiveRecursively(false);
     tutorialInterface.HideText();

@@ -39,6 +39,7 @@ public class VehicleEntity : ControllableEntity
     public int crashAngle = 20;
     private bool _isPaused;
     private bool _canGetInput = false;
+    private bool _couldGetInput;
     private GameInternalState _gameState;
 
     public Transform shadowPrefab;
@@ -246,7 +247,7 @@ public class VehicleEntity : ControllableEntity
             _turnRoll = 0f;
         }
 
-        if (_turnRoll > 0)
+        if (_turnRoll != 0)
         {
             _rollCurve = _turnRoll;
         }
@@ -303,8 +304,9 @@ public class VehicleEntity : ControllableEntity
         if (Physics.Raycast(pos, (-Vector3.up), out hit, Mathf.Infinity, groundLayerMask))
         {
             _groundPos = new Vector3(transform.position.x, hit.point.y, transform.position.y);
-            _distanceToGround = _groundPos.y - transform.position.y;
         }
+        // With nothing below, the distance is to height 0.
+        _distanceToGround = _groundPos.y - transform.position.y;
 
 
         // Within 0.4 units of ground, or at height 0.1 or less, the vehicle is snapped onto the
@@ -440,6 +442,7 @@ public class VehicleEntity : ControllableEntity
             _turnSoundSource = (AudioSource)container.AddComponent("AudioSource");
             _turnSoundSource.clip = turnSound;
             _turnSoundSource.loop = true;
+            _turnSoundSource.Play();
         }
 
         if (_turnSoundSource != null)
@@ -492,7 +495,7 @@ public class VehicleEntity : ControllableEntity
     private void VehicleDestruction(Vector3 pos, Vector3 normal)
     {
         // The wreck spawns slightly behind the impact point, about five frames of travel back.
-        Vector3 newPos = pos - _actualVelocity*(DeltaTime()*5);
+        Vector3 newPos = pos - _actualVelocity*5;
         Transform clone = (Transform)Instantiate(destroyedInstance, newPos, groundRotator.transform.rotation);
 
         SetShadowValue(0);
@@ -660,13 +663,14 @@ public class VehicleEntity : ControllableEntity
     {
         if (pPaused && !_isPaused)
         {
+            _couldGetInput = _canGetInput;
             _canGetInput = false;
             _isPaused = true;
         }
 
         if (!pPaused && _isPaused)
         {
-            _canGetInput = true;
+            _canGetInput = _couldGetInput;
             _isPaused = false;
         }
     }

@@ -54,9 +54,9 @@ public class FPSCounter
 	public void Update()
 	{
 		_timeleft -= Time.deltaTime;
-		// Adds the frame rate of this frame, scaled by timeScale, so with timeScale at 0 the
-		// reported FPS is 0.
-		_accum += Time.timeScale/ Time.deltaTime;
+		// Adds the frame rate of this frame, scaled by timeScale, so with timeScale at 0 (and so a
+		// zero frame time) the reported FPS is 0.
+		_accum += Time.deltaTime > 0 ? Time.timeScale/ Time.deltaTime : 0;
 		++_frames;
 		
 		// Interval ended - start new interval

@@ -112,7 +112,7 @@ namespace Beltalix
 				{
 					char[] c = {'='};
 					string name = line.Split(c)[0];
-					string text = line.Split(c)[1];
+					string text = line.Split(c, 2)[1];
 					_languageList[name] = text;
 				}
 			}
