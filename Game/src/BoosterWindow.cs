@@ -26,13 +26,13 @@ public class BoosterWindow : MonoBehaviour
 	{
 		// Both counts are read before any animation so the display shows the change made by this
 		// one ExpendStock call.
-		int boostersBeforGame = BoosterStoreManager.Instance.stock;
+		int boostersBeforeGame = BoosterStoreManager.Instance.stock;
 
 		BoosterStoreManager.Instance.ExpendStock();
 
 		int boostersAfterGame = BoosterStoreManager.Instance.stock;
 
-		boosterNumber.Show(boostersBeforGame);
+		boosterNumber.Show(boostersBeforeGame);
 		header.Text = LanguageManager.Instance.GetText("deployingBoosters").ToUpper();
 
 		header.transform.localScale = Vector3.zero;

@@ -224,7 +224,7 @@ public class Boosters3D : Menu3DState {
 			BoosterManager.Instance.Disable(pair.Key);
 		}
 		if(id != "none") {
-			BoosterManager.Instance.Enable(StringToBosterID(id));
+			BoosterManager.Instance.Enable(StringToBoosterID(id));
 		}
 		
 		Beltalix.uFuga.Storage.persistent.Set("CurrentBoosterID", id, true);
@@ -238,7 +238,7 @@ public class Boosters3D : Menu3DState {
 	
 	private void InternalUpdateTexts(Wheel.Entry entry) {
 		if(entry.id != "none") {
-			Booster b = (Booster)BoosterManager.Instance.GetBoosterPrefab(StringToBosterID(entry.id), false).GetComponent("Booster");
+			Booster b = (Booster)BoosterManager.Instance.GetBoosterPrefab(StringToBoosterID(entry.id), false).GetComponent("Booster");
 			boosterName.Text = LanguageManager.Instance.GetText(b.nameShortLanguageId).ToUpper();
 			
 			if(isBoosterUnlocked(entry.id) == 1) {
@@ -297,7 +297,7 @@ public class Boosters3D : Menu3DState {
 	/// <summary>
 	/// Throws if id is not a BoosterID name, so "none" must be checked for before calling.
 	/// </summary>
-	private BoosterManager.BoosterID StringToBosterID(string id) {
+	private BoosterManager.BoosterID StringToBoosterID(string id) {
 		return (BoosterManager.BoosterID)Enum.Parse(typeof(BoosterManager.BoosterID), id);
 	}
 	

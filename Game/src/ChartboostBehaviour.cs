@@ -4,14 +4,14 @@ using Beltalix;
 public class ChartboostBehaviour : MonoBehaviour
 {
 	public event OnShouldDisplayInterstitialHandler onShouldDisplayInterstitial;
-	public event OnSDidDismissInterstitialHandler onDidDismissInterstitial;
+	public event OnDidDismissInterstitialHandler onDidDismissInterstitial;
 
 	/// <summary>
 	/// These methods are called by name from Java through UnitySendMessage, so the GameObject name
 	/// and method names must not change.
 	/// </summary>
 	public delegate void OnShouldDisplayInterstitialHandler(bool pShouldDisplay);
-	public delegate void OnSDidDismissInterstitialHandler();
+	public delegate void OnDidDismissInterstitialHandler();
 
 	public void ShouldDisplayInterstitial(string msg)
 	{

@@ -102,7 +102,7 @@ public class GameInternalState : InternalState {
 	private bool _hasGottenTransWarp = false;
 	private bool _hasGottenFearOfHeights = false;
 	private float _fearOfHeightsTime = 0.0f;
-	private bool _hasGottenOrbHorder = false;
+	private bool _hasGottenOrbHoarder = false;
 
 	private bool _isStartup = true;
 	private bool _isGameOver = false;
@@ -561,9 +561,9 @@ public class GameInternalState : InternalState {
 
 			Beltalix.AchievementManager.Instance.AddTo("wdorbcollector", 1);
 
-			if (_orbs >= 20 && !_hasGottenOrbHorder) {
+			if (_orbs >= 20 && !_hasGottenOrbHoarder) {
 				Beltalix.AchievementManager.Instance.AddTo("wdorbhorder", 1);
-				_hasGottenOrbHorder = true;
+				_hasGottenOrbHoarder = true;
 			}
 		}
 	}

@@ -18,16 +18,16 @@ public class SplashPlane : MonoBehaviour {
 		float width = Screen.width;
 		float height = Screen.height;
 		float offset = 0;
-		bool hasChoosenHardcoded = false;
+		bool hasChosenHardcoded = false;
 		foreach (Texture2D tex in textures) {
 			// An exact pixel-size match wins; with several matches the last one is used.
 			if (tex.width == Screen.width && tex.height == Screen.height) {
 				_meshRenderer.material.mainTexture = tex;
-				hasChoosenHardcoded = true;
+				hasChosenHardcoded = true;
 			}
 		}
 
-		if (!hasChoosenHardcoded) {
+		if (!hasChosenHardcoded) {
 			_meshRenderer.material.mainTexture = textures[0];
 			// Resize textures if they don't natcht aspect ratio (4:3) by showing more background
 			float localScale = (float)Screen.height / (float)_meshRenderer.material.mainTexture.height;

@@ -188,7 +188,7 @@ public class VehicleEntity : ControllableEntity
 
         if (_canGetInput)
         {
-            _horizontal = GetSteringValue(false);
+            _horizontal = GetSteeringInput(false);
         }
         else
         {
@@ -525,7 +525,7 @@ public class VehicleEntity : ControllableEntity
         _maxVelocity = speed;
     }
 
-    private float GetSteringValue(bool useLowPass)
+    private float GetSteeringInput(bool useLowPass)
     {
         AccelerationHelper.OnUpdate();
         if (_canGetInput == true)

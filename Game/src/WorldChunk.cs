@@ -513,12 +513,12 @@ public class WorldChunk : MonoBehaviour {
 	/// <param name='height'>
 	/// Height.
 	/// </param>
-	/// <param name='ajustCenter'>
-	/// Ajust center.
+	/// <param name='adjustCenter'>
+	/// Adjust center.
 	/// </param>
-	private void AdjustNeighboursLine(int yPos, int width, int height, bool ajustCenter) {
+	private void AdjustNeighboursLine(int yPos, int width, int height, bool adjustCenter) {
 		int centerX = Mathf.RoundToInt(width / 2);
-		if(ajustCenter) {
+		if(adjustCenter) {
 			AdjustNeighbours(centerX, yPos, width, height);
 		}
 		
