@@ -40,21 +40,21 @@ public class About3D : Menu3DState {
 		_buttons.Add(btnReturn);
 		
 		string creditString = string.Empty;
-		int lastFlag = -1;
+		int keyStart = -1;
 		
 		// Text between a pair of '%' characters is a language key and is replaced by its
 		// translation. An unpaired trailing '%' drops the rest of the text.
 		for(int i = 0; i < creditText.text.Length; i++) {
 			if(creditText.text[i] == '%') {
-				if(lastFlag == -1) {
-					lastFlag = i;
+				if(keyStart == -1) {
+					keyStart = i;
 				} else {
-					string flag = creditText.text.Substring(lastFlag + 1, i - lastFlag - 1);
+					string key = creditText.text.Substring(keyStart + 1, i - keyStart - 1);
 					
-					creditString += LanguageManager.Instance.GetText(flag);
-					lastFlag = -1;
+					creditString += LanguageManager.Instance.GetText(key);
+					keyStart = -1;
 				}
-			} else if(lastFlag == -1) {
+			} else if(keyStart == -1) {
 				creditString += creditText.text[i];
 			}
 		}

@@ -6,24 +6,24 @@ public class BumperEntity : MonoBehaviour
 	{
 		// The cross product of forward and up points to the vehicle's left.
 		Vector3 dir = Vector3.Cross(other.transform.forward, other.transform.up);
-		Vector3 pos = (other.transform.position - transform.position).normalized;
+		Vector3 toVehicle = (other.transform.position - transform.position).normalized;
 
 		// The push is largest (130) with the bumper straight ahead or behind, and 0 straight to
 		// the side. It is negative when the bumper is on the vehicle's right; a dot of 0.5 gives
 		// -65.
-		float dot = Vector3.Dot(dir,pos);
+		float dot = Vector3.Dot(dir,toVehicle);
 		
-		float val = 0;
+		float push = 0;
 		if(dot > 0)
 		{
-			val = -130 * (1 - Mathf.Abs(dot));
+			push = -130 * (1 - Mathf.Abs(dot));
 		}
 		else
 		{
-			val = 130 * (1 - Mathf.Abs(dot));
+			push = 130 * (1 - Mathf.Abs(dot));
 		}
 		
-		other.SendMessage("SetBumpDir",val, SendMessageOptions.DontRequireReceiver);
+		other.SendMessage("SetBumpDir",push, SendMessageOptions.DontRequireReceiver);
 
 		GameEventManager.Bump(this);
 	}

@@ -92,7 +92,7 @@ public class DynamicCubeEntity : MonoBehaviour
 	{
 		// Grid coordinates are recomputed from the cube every frame, so _position reflects the
 		// last completed roll.
-		GetPosition();
+		UpdatePosition();
 
 		if (_rotate)
 		{
@@ -116,7 +116,7 @@ public class DynamicCubeEntity : MonoBehaviour
 		}
 	}
 
-	void GetPosition()
+	void UpdatePosition()
 	{
 		// Subtracting half a tile undoes the centre offset added in ResetMe; with size 1, x = 3.5
 		// gives tile 3.

@@ -36,14 +36,14 @@ public class Gambit : VehicleEntity
 			// Pulses between 0 and 1 at 15 rad/s, a period of about 0.42 s. The blend then ranges
 			// from 0.8 to 1.8 times _perkLerp.
 			_perkFade = 0.5f + (Mathf.Sin(Time.time*15)/2);
-			float val = 0.8f + _perkFade;
-			perkEffect.renderer.material.SetFloat("_Blend", val * _perkLerp);
+			float blend = 0.8f + _perkFade;
+			perkEffect.renderer.material.SetFloat("_Blend", blend * _perkLerp);
 			
 			_shakeTimer = _shakeTimer + Time.deltaTime;
 			if(_shakeTimer > _shakeDelay)
 			{
-				Vector3 val2 = new Vector3(Random.Range(-_shakeAmount.x,_shakeAmount.x), Random.Range(-_shakeAmount.y,_shakeAmount.y), Random.Range(-_shakeAmount.z,_shakeAmount.z));			
-				perkEffect.localPosition = _orgPos + (val2 * _perkLerp);
+				Vector3 shakeOffset = new Vector3(Random.Range(-_shakeAmount.x,_shakeAmount.x), Random.Range(-_shakeAmount.y,_shakeAmount.y), Random.Range(-_shakeAmount.z,_shakeAmount.z));			
+				perkEffect.localPosition = _orgPos + (shakeOffset * _perkLerp);
 				_shakeTimer = 0;
 				// The next jitter comes after 0.01–0.06 s and shortens as _perkLerp rises: at 0.5
 				// it is 0.015–0.035 s, and at 1 it is always 0.01 s.

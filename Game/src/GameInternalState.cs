@@ -343,9 +343,9 @@ public class GameInternalState : InternalState {
 
 			// Maps the fraction of the current bar to a sawtooth that runs from 1 down to -1 and
 			// then jumps back. A bar fraction of 0.25 gives 0.5.
-			var a = 1 - Mathf.Repeat(playback, 1.0f) * 2.0f;
+			var beat = 1 - Mathf.Repeat(playback, 1.0f) * 2.0f;
 
-			_worldSpawner.SetBeat(a);
+			_worldSpawner.SetBeat(beat);
 		}
 
 		if (_vehicle == null) {
@@ -461,20 +461,20 @@ public class GameInternalState : InternalState {
 	}
 
 	private void UpdateBooster() {
-		Booster boo = BoosterManager.Instance.firstActiveBooster;
+		Booster booster = BoosterManager.Instance.firstActiveBooster;
 
-		if (boo != null) {
-			if (boo.isActive) {
+		if (booster != null) {
+			if (booster.isActive) {
 				// While the booster is active, charge drains from 1 to 0 over cooldownTime
 				// seconds. For example, a cooldown of 4 s removes 0.25 per second. An inactive
 				// booster shows 0 charge while it charges up.
-				_boosterCharge = Mathf.Max(0, _boosterCharge - Time.deltaTime / boo.cooldownTime);
+				_boosterCharge = Mathf.Max(0, _boosterCharge - Time.deltaTime / booster.cooldownTime);
 			}
 			else {
 				_boosterCharge = 0;
 			}
 
-			_boosterBarBehavior.isChargingUp = !boo.isActive;
+			_boosterBarBehavior.isChargingUp = !booster.isActive;
 			_boosterBarBehavior.charge = _boosterCharge;
 		}
 	}
@@ -516,15 +516,15 @@ public class GameInternalState : InternalState {
 	private void OnBoosterCollected(BoosterEntity boosterEntity) {
 		AddScore(100.0f, true);
 		
-		var boo = BoosterManager.Instance.PickupBooster(boosterEntity.id);
+		var booster = BoosterManager.Instance.PickupBooster(boosterEntity.id);
 
-		if (boo != null) {
+		if (booster != null) {
 			AudioManager.Instance.Play("booster", boosterSounds, boosterEntity.transform.position);
 
 			_boosterCharge = 1.0f;
 
 			var flash = (BoosterFlash)GameObject.Find("Booster_Flash").GetComponent("BoosterFlash");
-			flash.Flash(boo.color, 0.4f, 0.9f, 0.5f);
+			flash.Flash(booster.color, 0.4f, 0.9f, 0.5f);
 
 			gameCamera.HitIt(30, 0.2f);
 		}
@@ -739,8 +739,8 @@ public class GameInternalState : InternalState {
 
 		var active = BoosterManager.Instance.activeBoosters;
 
-		foreach (Booster boo in active) {
-			boo.Deactivate();
+		foreach (Booster booster in active) {
+			booster.Deactivate();
 		}
 
 		// Only the first destruction triggers the explosions and the game over. _canGetScore is
@@ -758,10 +758,10 @@ public class GameInternalState : InternalState {
 			
 			_speed = 0;
 
-			var trian = (Transform) Instantiate(triangleDropInstance);
-			trian.position = vehicle.transform.position + Vector3.up * 1.2f - vehicle.transform.forward * 1.5f;
+			var triangleDrop = (Transform) Instantiate(triangleDropInstance);
+			triangleDrop.position = vehicle.transform.position + Vector3.up * 1.2f - vehicle.transform.forward * 1.5f;
 			
-			var emitter = (ParticleEmitter) trian.GetComponent("ParticleEmitter");
+			var emitter = (ParticleEmitter) triangleDrop.GetComponent("ParticleEmitter");
 			// The dropped particles equal the orbs held at the crash.
 			emitter.minEmission = _orbs;
 			emitter.maxEmission = _orbs;

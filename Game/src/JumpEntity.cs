@@ -35,14 +35,14 @@ public class JumpEntity : Entity
 		holo.SetActiveRecursively(false);
 
 		// Debris is scaled from the parent so it matches the chunk's scale.
-		Transform d1 = (Transform)Instantiate(destruction, transform.position, transform.rotation);
-		d1.localScale = transform.parent.localScale * 0.7f;
+		Transform debris = (Transform)Instantiate(destruction, transform.position, transform.rotation);
+		debris.localScale = transform.parent.localScale * 0.7f;
 
 		// Dust spawns halfway between the ramp and whatever hit it.
-		Vector3 p = transform.position - (transform.position - target.position) * 0.5f;
+		Vector3 dustPosition = transform.position - (transform.position - target.position) * 0.5f;
 
-		Transform d2 = (Transform)Instantiate(destruction2, p, transform.rotation);
-		((ParticleEmitter)d2.GetComponent("ParticleEmitter")).emit = true;
+		Transform dust = (Transform)Instantiate(destruction2, dustPosition, transform.rotation);
+		((ParticleEmitter)dust.GetComponent("ParticleEmitter")).emit = true;
 
 		FollowCam2D.Instance.Shake(0.8f, 0.25f);
 

@@ -24,8 +24,8 @@ public class Loader : MonoBehaviour {
 	/// is active; cam is cleared so this runs only once.
 	/// </summary>
 	void LateUpdate() {
-		GameObject cam2 = GameObject.FindGameObjectWithTag("MainCamera");
-		if(cam2 != null && cam != null) {
+		GameObject mainCamera = GameObject.FindGameObjectWithTag("MainCamera");
+		if(mainCamera != null && cam != null) {
 			Destroy((AudioListener)cam.GetComponent("AudioListener"));
 			cam = null;
 		}

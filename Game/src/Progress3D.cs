@@ -36,17 +36,17 @@ public class Progress3D : Menu3DState
 
 		foreach (ProgressItem item in ProgressManager.GetAllItems(true))
 		{
-			ProgressTableEntry temp = (ProgressTableEntry)((Transform)Instantiate(entryPrefab)).GetComponent("ProgressTableEntry");
-			temp.transform.parent = entryContainer;
-			temp.transform.rotation = entryContainer.rotation;
+			ProgressTableEntry entry = (ProgressTableEntry)((Transform)Instantiate(entryPrefab)).GetComponent("ProgressTableEntry");
+			entry.transform.parent = entryContainer;
+			entry.transform.rotation = entryContainer.rotation;
 			// Entries are spaced 2 units apart along x in container space.
-			temp.transform.localPosition = new Vector3(2f*count, 0, 0);
-			temp.transform.localScale = Vector3.one;
+			entry.transform.localPosition = new Vector3(2f*count, 0, 0);
+			entry.transform.localScale = Vector3.one;
 			// Lock visuals move to the container's parent so they do not scroll with the entries.
-			temp.locked.transform.parent = entryContainer.parent;
-			temp.unlocked.transform.parent = entryContainer.parent;
-			temp.SetItem(item, OnButton, dragger.dragContainer);
-			_entries.Add(temp);
+			entry.locked.transform.parent = entryContainer.parent;
+			entry.unlocked.transform.parent = entryContainer.parent;
+			entry.SetItem(item, OnButton, dragger.dragContainer);
+			_entries.Add(entry);
 			count++;
 		}
 

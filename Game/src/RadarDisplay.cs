@@ -54,15 +54,15 @@ public class RadarDisplay : MonoBehaviour
 		_backgroundOverlay.transform.parent = _background.transform;
 		_backgroundOverlay.transform.localPosition = Vector3.zero;
 
-		GameObject debugShip			= new GameObject("Ship");
-		MeshRenderer shipRen			= debugShip.AddComponent<MeshRenderer>();
+		GameObject shipMarker			= new GameObject("Ship");
+		MeshRenderer shipRen			= shipMarker.AddComponent<MeshRenderer>();
 		shipRen.sharedMaterial			= blipShipMaterial;
-		debugShip.AddComponent<MeshFilter>().mesh = CreateRadarPlane(SHIP_POSITION_VERTICAL);
-		debugShip.transform.parent		= _background.transform;
-		debugShip.transform.localScale	= Vector3.one;
+		shipMarker.AddComponent<MeshFilter>().mesh = CreateRadarPlane(SHIP_POSITION_VERTICAL);
+		shipMarker.transform.parent		= _background.transform;
+		shipMarker.transform.localScale	= Vector3.one;
 		// Places the ship marker near the bottom of the radar, about where a blip at zero offset
 		// lands (y = -0.8).
-		debugShip.transform.localPosition = new Vector3(0, -0.8f, -0.01f);
+		shipMarker.transform.localPosition = new Vector3(0, -0.8f, -0.01f);
 
 		HologramEffect holo				= _background.AddComponent<HologramEffect>();
 		holo.material					= _background.GetComponent<MeshRenderer>().material;

@@ -130,10 +130,10 @@ public class VehicleEntity : ControllableEntity
 
         AddShadow();
 
-        LowQualityShaderChanger hsc = (LowQualityShaderChanger)gameObject.AddComponent( "LowQualityShaderChanger" );
-        hsc.material = model.renderer.material;
-        hsc.hqShader = highQualityShader;
-        hsc.lqShader = lowQualityShader;
+        LowQualityShaderChanger shaderChanger = (LowQualityShaderChanger)gameObject.AddComponent( "LowQualityShaderChanger" );
+        shaderChanger.material = model.renderer.material;
+        shaderChanger.hqShader = highQualityShader;
+        shaderChanger.lqShader = lowQualityShader;
         // Subclass hook; runs last so every component reference above is already set.
         Init();
     }
@@ -196,10 +196,10 @@ public class VehicleEntity : ControllableEntity
             _horizontal = Mathf.Lerp(_horizontal, 0, DeltaTime() * 3);
         }
 
-        float temp = Mathf.Abs(_horizontal);
+        float absHorizontal = Mathf.Abs(_horizontal);
         // Ease-out curve 1-(1-x)^2 keeping sign; for example, input 0.5 gives 0.75, so small tilts
         // already steer noticeably.
-        _curveHorizontal = (1 - (1 - temp) * (1 - temp)) * Mathf.Sign(_horizontal);
+        _curveHorizontal = (1 - (1 - absHorizontal) * (1 - absHorizontal)) * Mathf.Sign(_horizontal);
         if (_onGround == false)
         {
             // Airborne steering is cut to 30 percent.
@@ -233,7 +233,7 @@ public class VehicleEntity : ControllableEntity
         rotatorY.transform.RotateAroundLocal(Vector3.up, _modelAngle * 0.3f);
 
         // Cubic ease-out for roll, steeper than the steering curve; 0.5 gives 0.875.
-        _rollCurve = (1 - (1 - temp) * (1 - temp) * (1 - temp)) * Mathf.Sign(_horizontal);
+        _rollCurve = (1 - (1 - absHorizontal) * (1 - absHorizontal) * (1 - absHorizontal)) * Mathf.Sign(_horizontal);
 
         if (_onGround == false)
         {

@@ -348,9 +348,9 @@ public class WorldChunk : MonoBehaviour {
 		for(var i = 0; i < _info.chunkWidth; i++){
 			
 			Tile max = null;
-			var goly = 0;
+			var firstRaisedRow = 0;
 			
-			// max keeps the last tallest tile in the column. goly is the first raised row after
+			// max keeps the last tallest tile in the column. firstRaisedRow is the first raised row after
 			// row 0, and stays 0 when nothing past row 0 is raised.
 			for(var j = 0; j < _info.chunkHeight; j++){
 				
@@ -362,8 +362,8 @@ public class WorldChunk : MonoBehaviour {
 						max = tile;	
 					}
 					
-					if(goly == 0 && tile.height > 0){
-						goly = j;	
+					if(firstRaisedRow == 0 && tile.height > 0){
+						firstRaisedRow = j;	
 					}
 				}
 				
@@ -373,11 +373,11 @@ public class WorldChunk : MonoBehaviour {
 			
 				var side = max.height + 6;
 				
-				// Textures rows from goly toward row 0 for height+6 tiles. With side 7, factor 1
+				// Textures rows from firstRaisedRow toward row 0 for height+6 tiles. With side 7, factor 1
 				// gives texture 7 and factor 1/7 gives 5, so values stay within 5 to 7. Rows below
 				// 0 are skipped.
 				for(var i_side = 0; i_side < side; i_side++){
-					var tile = GetTile(max.x, goly - i_side);
+					var tile = GetTile(max.x, firstRaisedRow - i_side);
 					if(tile != null){
 						var factor = 1 - (float)i_side / (float)side;
 						tile.texture = 4 + Mathf.CeilToInt(3 * factor);
