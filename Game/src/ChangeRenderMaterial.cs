@@ -14,7 +14,7 @@ public class ChangeRenderMaterial : MonoBehaviour
 
   private void UpdateRenderQueue()
   {
-    if ((Object) materialToChange == (Object) null)
+    if (materialToChange == null)
       return;
     // With the default baseQueue, change 10 gives queue 3010. This edits the material asset, so
     // every renderer using it changes.

@@ -11,9 +11,9 @@ public class ChangeRenderQueue : MonoBehaviour
 
   private void Awake()
   {
-    if ((Object) objectToChange == (Object) null)
+    if (objectToChange == null)
       objectToChange = gameObject;
-    if (change == 0 || (Object) objectToChange == (Object) null)
+    if (change == 0 || objectToChange == null)
       return;
     // sharedMaterial: every object using this material gets the new queue.
     objectToChange.renderer.sharedMaterial.renderQueue = baseQueue + change;

@@ -17,6 +17,6 @@ public class CombineMeshLater : MonoBehaviour
   private IEnumerator Combine()
   {
     gameObject.AddComponent("CombineChildren");
-    yield return (object) 0;
+    yield return 0;
   }
 }

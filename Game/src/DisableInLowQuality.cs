@@ -9,18 +9,18 @@ public class DisableInLowQuality : MonoBehaviour
   {
     // Applied once at start, then on each quality change.
     OnQualityChanged();
-    QualityManager.onQualityChanged += new QualityManager.QualityChangedHandler(OnQualityChanged);
+    QualityManager.onQualityChanged += OnQualityChanged;
   }
 
   private void OnDestroy()
   {
-    QualityManager.onQualityChanged -= new QualityManager.QualityChangedHandler(OnQualityChanged);
+    QualityManager.onQualityChanged -= OnQualityChanged;
   }
 
   private void OnQualityChanged()
   {
     // Only ever deactivates: raising quality later does not bring gfx back.
-    if (!((Object) gfx != (Object) null) || (int) QualityManager.GetQuality() > (int) disableInOrLowerThen)
+    if (gfx == null || QualityManager.GetQuality() > disableInOrLowerThen)
       return;
     gfx.SetActiveRecursively(false);
   }

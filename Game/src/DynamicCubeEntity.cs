@@ -47,7 +47,7 @@ public class DynamicCubeEntity : MonoBehaviour
     {
         // Random.Range with int arguments excludes the upper bound, so dir is always 0..3 and the
         // default branch never runs.
-        int dir = Mathf.RoundToInt(UnityEngine.Random .Range(0, 4));
+        int dir = Random.Range(0, 4);
 
         // A null tile (off the chunk edge) means the cube stays put this beat.
         WorldChunk.Tile tile = null;

@@ -557,7 +557,7 @@ public class GameInternalState : InternalState {
 			_orbs++;
 			// The pickup score grows with the count held: the nth orb gives 50 * n. So the 1st
 			// gives 50 and the 5th gives 250.
-			AddScore((int)Mathf.Ceil(50 * _orbs), true);
+			AddScore(50 * _orbs, true);
 
 			Beltalix.AchievementManager.Instance.AddTo("wdorbcollector", 1);
 

@@ -7,19 +7,19 @@ public class LowQualityRematerializer : MonoBehaviour
   private void Awake()
   {
     OnQualityChanged();
-    QualityManager.onQualityChanged += new QualityManager.QualityChangedHandler(OnQualityChanged);
+    QualityManager.onQualityChanged += OnQualityChanged;
   }
 
   private void OnDestroy()
   {
-    QualityManager.onQualityChanged -= new QualityManager.QualityChangedHandler(OnQualityChanged);
+    QualityManager.onQualityChanged -= OnQualityChanged;
   }
 
   private void OnQualityChanged()
   {
-    // Swaps below quality 3. renderer.material gives this renderer its own copy, so the shared
+    // Swaps below Good quality. renderer.material gives this renderer its own copy, so the shared
     // material is untouched. Raising quality later keeps the low material.
-    if (!((Object) lowQualityMaterial != (Object) null) || (int) QualityManager.GetQuality() >= 3)
+    if (lowQualityMaterial == null || QualityManager.GetQuality() >= QualityLevel.Good)
       return;
     gameObject.renderer.material = lowQualityMaterial;
   }

@@ -9,12 +9,12 @@ public class LowQualityShaderChanger : MonoBehaviour
   private void Start()
   {
     OnQualityChanged();
-    QualityManager.onQualityChanged += new QualityManager.QualityChangedHandler(OnQualityChanged);
+    QualityManager.onQualityChanged += OnQualityChanged;
   }
 
   private void OnDestroy()
   {
-    QualityManager.onQualityChanged -= new QualityManager.QualityChangedHandler(OnQualityChanged);
+    QualityManager.onQualityChanged -= OnQualityChanged;
     // The material asset itself is edited, so the high quality shader is restored on destroy and
     // quit.
     material.shader = hqShader;
@@ -22,7 +22,7 @@ public class LowQualityShaderChanger : MonoBehaviour
 
   private void OnQualityChanged()
   {
-    if ((int) QualityManager.GetQuality() < 3)
+    if (QualityManager.GetQuality() < QualityLevel.Good)
     {
       material.shader = lqShader;
       // Keeps the high quality shader's queue so draw order does not change with the low quality

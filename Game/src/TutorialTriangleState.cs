@@ -9,15 +9,6 @@ public class TutorialTriangleState : InternalState
   public Transform arrow;
   public Transform ship;
 
-  public TutorialTriangleState()
-  {
-  }
-
-  public override void Init()
-  {
-    base.Init();
-  }
-
   /// <summary>
   /// Shows ship, then triangle, then arrow, 0.2 s and then 0.3 s apart; each wait equals the 0.3 s
   /// tween, so one finishes as the next starts (1.1 s in all).
@@ -31,25 +22,25 @@ public class TutorialTriangleState : InternalState
     ship.gameObject.SetActiveRecursively(false);
     triangle.gameObject.SetActiveRecursively(false);
     arrow.gameObject.SetActiveRecursively(false);
-    yield return (object) new WaitForSeconds(0.2f);
+    yield return new WaitForSeconds(0.2f);
     // The ship swings in from 90° and the triangle from -90°, so they turn in from opposite sides
     // to their local rest angle of 0.
     ship.transform.localRotation = Quaternion.Euler(0f, 90f, 0f);
     ship.gameObject.SetActiveRecursively(true);
-    iTween.RotateTo(ship.gameObject, iTween.Hash((object) "y", (object) 0, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeOutBack", (object) "isLocal", (object) true));
-    yield return (object) new WaitForSeconds(0.3f);
+    iTween.RotateTo(ship.gameObject, iTween.Hash("y", 0, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
+    yield return new WaitForSeconds(0.3f);
     triangle.transform.localRotation = Quaternion.Euler(0f, -90f, 0f);
     triangle.gameObject.SetActiveRecursively(true);
-    iTween.RotateTo(triangle.gameObject, iTween.Hash((object) "y", (object) 0, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeOutBack", (object) "isLocal", (object) true));
-    yield return (object) new WaitForSeconds(0.3f);
+    iTween.RotateTo(triangle.gameObject, iTween.Hash("y", 0, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
+    yield return new WaitForSeconds(0.3f);
     arrow.gameObject.SetActiveRecursively(true);
     GetOriginalPositionFor(arrow.transform);
     // Starts 1.5 units below its position and rises into place; TweenOut carries it on 1.5 units
     // above.
     arrow.transform.localPosition = arrow.transform.localPosition + (Vector3.up * -1.5f);
-    iTween.MoveTo(arrow.gameObject, iTween.Hash((object) "position", (object) GetOriginalPositionFor(arrow.transform).position, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeOutBack", (object) "isLocal", (object) true));
-    yield return (object) new WaitForSeconds(0.3f);
-    tutorialInterface.ShowText(LanguageManager.Instance.GetText("tutorialTriangle", new object[0]));
+    iTween.MoveTo(arrow.gameObject, iTween.Hash("position", GetOriginalPositionFor(arrow.transform).position, "time", 0.3f, "easeType", "easeOutBack", "isLocal", true));
+    yield return new WaitForSeconds(0.3f);
+    tutorialInterface.ShowText(LanguageManager.Instance.GetText("tutorialTriangle"));
     CompleteTweenedIn();
   }
 
@@ -59,17 +50,17 @@ public class TutorialTriangleState : InternalState
   /// </summary>
   public override IEnumerator TweenOut(float time)
   {
-    iTween.MoveTo(arrow.gameObject, iTween.Hash((object) "position", (object) (GetOriginalPositionFor(arrow.transform).position + (Vector3.up * 1.5f)), (object) "time", (object) 0.3f, (object) "easeType", (object) "easeInBack", (object) "isLocal", (object) true));
-    yield return (object) new WaitForSeconds(0.3f);
+    iTween.MoveTo(arrow.gameObject, iTween.Hash("position", (GetOriginalPositionFor(arrow.transform).position + (Vector3.up * 1.5f)), "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
+    yield return new WaitForSeconds(0.3f);
     arrow.gameObject.SetActiveRecursively(false);
-    iTween.RotateTo(triangle.gameObject, iTween.Hash((object) "y", (object) -90, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeInBack", (object) "isLocal", (object) true));
-    yield return (object) new WaitForSeconds(0.3f);
+    iTween.RotateTo(triangle.gameObject, iTween.Hash("y", -90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
+    yield return new WaitForSeconds(0.3f);
     triangle.gameObject.SetActiveRecursively(false);
-    iTween.RotateTo(ship.gameObject, iTween.Hash((object) "y", (object) 90, (object) "time", (object) 0.3f, (object) "easeType", (object) "easeInBack", (object) "isLocal", (object) true));
-    yield return (object) new WaitForSeconds(0.3f);
+    iTween.RotateTo(ship.gameObject, iTween.Hash("y", 90, "time", 0.3f, "easeType", "easeInBack", "isLocal", true));
+    yield return new WaitForSeconds(0.3f);
     ship.gameObject.SetActiveRecursively(false);
     tutorialInterface.HideText();
-    yield return (object) new WaitForSeconds(0.3f);
+    yield return new WaitForSeconds(0.3f);
     CompleteTweenedOut();
   }
 
@@ -78,7 +69,7 @@ public class TutorialTriangleState : InternalState
   /// </summary>
   private IEnumerator NextTimer()
   {
-    yield return (object) new WaitForSeconds(5f);
+    yield return new WaitForSeconds(5f);
     GotoNext();
   }
 
