@@ -54,7 +54,7 @@ public class ChartboostCreator : MonoBehaviour
 		{
 			if(item.platform == ProgramEdition.platform)
 			{
-				uDebug.Info("Chartbost ( " + item.platform + " ) ID: " + item.GetID());
+				uDebug.Info("Chartboost ( " + item.platform + " ) ID: " + item.GetID());
 				ChartboostBinding.Initialize(item.GetID(), item.GetSignature());
 				
 				return;

@@ -164,7 +164,6 @@ public class GameoverInternalState : InternalState
 
 
 		string scoreComboString = "";
-		scoreComboString += "";
 		// Buckets the score to the nearest 10000 before logging, e.g. 23456 becomes 20000 and
 		// 25000 becomes 30000 (RoundToInt rounds halves to even), so the event name has few
 		// distinct values.
@@ -355,7 +354,7 @@ public class GameoverInternalState : InternalState
 
 	IEnumerator HideAdLater()
 	{
-		yield return new WaitForSeconds((float)(Storage.temporary.GetInt("ShowAdsForSeconds")));
+		yield return new WaitForSeconds(Storage.temporary.GetInt("ShowAdsForSeconds"));
 		AdManager.Instance.RemoveAd();
 	}
 }

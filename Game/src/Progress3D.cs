@@ -160,7 +160,7 @@ public class Progress3D : Menu3DState
 
 	private void UnlockWithEffect(ProgressTableEntry entry)
 	{
-		Transform effect = (Transform)(Instantiate(unlockEffect, entry.glow.transform.position, Quaternion.identity));
+		Instantiate(unlockEffect, entry.glow.transform.position, Quaternion.identity);
 		entry.UnlockEffect();
 	}
 

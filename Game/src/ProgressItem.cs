@@ -23,8 +23,7 @@ public class ProgressItem
 		}
 		else
 		{
-			// Ship progress flags are initialised to false; the trailing argument's effect is not
-			// shown here.
+			// Ship progress flags start as false; a flag already stored is kept.
 			Storage.persistent.Set("progress_" + id, false, false);
 		}
 	}

@@ -188,8 +188,6 @@ public class Startup: MonoBehaviour
 	
 	void SendLANVANIAMetrics()
 	{
-		int uv;
-		string uaa;
 		
 		int device = 0;
 		switch (SystemInfo.deviceModel)

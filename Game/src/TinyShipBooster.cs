@@ -31,7 +31,7 @@ public class TinyShipBooster : Booster
 
 	protected override void Init()
 	{
-		_cooldown					= 4;
+		_cooldown					= DURATION;
 		_rechargeTime				= 10;
 	}
 
@@ -76,7 +76,7 @@ public class TinyShipBooster : Booster
 		// Guarded because OnEnd may run while the vehicle is being torn down.
 		if(_vehicle != null && _vehicle.gameObject != null)
 		{
-			iTween.ScaleTo(_vehicle.gameObject, iTween.Hash("scale", Vector3.one * 1.0f, "time", SHRINK_TIME, "easetype", iTween.EaseType.easeOutBack));
+			iTween.ScaleTo(_vehicle.gameObject, iTween.Hash("scale", Vector3.one * 1.0f, "time", UNSHRINK_TIME, "easetype", iTween.EaseType.easeOutBack));
 		}
 		yield break;
 	}

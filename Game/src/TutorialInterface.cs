@@ -28,10 +28,8 @@ public class TutorialInterface : MonoBehaviour {
 			// Taps are ignored while the manager is tweening or already on "Tutorial", so one tap
 			// can't queue several advances.
 			if(!_manager.IsTweening() && _manager.GetCurrentState().id != "Tutorial") {
-				if(!_manager.IsTweening()) {
-					_manager.GotoInternalState("Tutorial");
-					AudioManager.Instance.Play("click", clickSound);
-				}
+				_manager.GotoInternalState("Tutorial");
+				AudioManager.Instance.Play("click", clickSound);
 			
 			}
 		}

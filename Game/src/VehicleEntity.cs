@@ -149,8 +149,6 @@ public class VehicleEntity : ControllableEntity
         {
             _shadow = (Transform)Instantiate(shadowPrefab);
             _shadow.parent = transform;
-            // Overwritten on the next line, so the shadow always ends up at unit scale.
-            _shadow.localScale = Vector3.zero;
             _shadow.localScale = Vector3.one;
 
             _shadowPlane = _shadow.GetChild(0);
