@@ -81,16 +81,14 @@ namespace Beltalix
 			uDebug.Log(uDebug.Level.INFO, "Load");
 
 			foreach(KeyValuePair<string, string> pair in uFuga.Storage.achievements.GetAll()){
-				{
-					if(Has(pair.Key)){
-						Achievement a = Get(pair.Key);
-						if(a != null){
-							// Stored ids that are not registered are skipped. A value must hold
-							// "max%current", the form that Save writes.
-							string[] parts = pair.Value.Split('%');
-							a.max = float.Parse(parts[0]);
-							a.current = float.Parse(parts[1]);
-						}
+				if(Has(pair.Key)){
+					Achievement a = Get(pair.Key);
+					if(a != null){
+						// Stored ids that are not registered are skipped. A value must hold
+						// "max%current", the form that Save writes.
+						string[] parts = pair.Value.Split('%');
+						a.max = float.Parse(parts[0]);
+						a.current = float.Parse(parts[1]);
 					}
 				}
 			}

@@ -100,12 +100,12 @@ namespace Beltalix
 			return true;
 		}
 		
-		private void ParseTextAsset(TextAsset ta)
+		private void ParseTextAsset(TextAsset pTextAsset)
 		{
 			// Each load replaces every string, including those added through AddText.
 			_languageList.Clear();
 			char[] linesep = {'\n'};
-			string[] lines = ta.text.Split(linesep);
+			string[] lines = pTextAsset.text.Split(linesep);
 			foreach(string line in lines)
 			{
 				if(line.Length > 0 && line[0] != '#' && line.IndexOf('=') >= 0)

@@ -67,22 +67,20 @@ namespace Beltalix
 			uDebug.Log(uDebug.Level.INFO, "Load");
 
 			foreach(KeyValuePair<string, string> pair in uFuga.Storage.leaderboards.GetAll()){
-				{
-					if(Has(pair.Key)){
-						Leaderboard l = Get(pair.Key);
-						if(l != null){
-							string[] parts = pair.Value.Split('%');
-							// The trailing '%' leaves an empty last part, which the check for
-							// three fields skips.
-							foreach(string s in parts){
-								string[] entryParts = s.Split('/');
-								if(entryParts.Length == 3){
-									l.AddScore(entryParts[0], int.Parse(entryParts[1]), bool.Parse(entryParts[2]));
-								}
+				if(Has(pair.Key)){
+					Leaderboard l = Get(pair.Key);
+					if(l != null){
+						string[] parts = pair.Value.Split('%');
+						// The trailing '%' leaves an empty last part, which the check for
+						// three fields skips.
+						foreach(string s in parts){
+							string[] entryParts = s.Split('/');
+							if(entryParts.Length == 3){
+								l.AddScore(entryParts[0], int.Parse(entryParts[1]), bool.Parse(entryParts[2]));
 							}
-							//only show scores since last savegame
-							l.ResetReportStatus();
 						}
+						//only show scores since last savegame
+						l.ResetReportStatus();
 					}
 				}
 			}
