@@ -1,7 +1,7 @@
 using UnityEngine;
 
 [System.Serializable]
-public partial class JavaCamera : MonoBehaviour
+public class JavaCamera : MonoBehaviour
 {
     public Vignetting vignetting;
 
